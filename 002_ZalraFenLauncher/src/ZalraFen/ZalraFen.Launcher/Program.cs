@@ -1,0 +1,44 @@
+using System;
+using System.Diagnostics;
+using System.Windows.Forms;
+using System.IO;
+using System.Configuration;
+ 
+namespace ZalraFen.Launcher {
+	public class Program {
+		[STAThread]
+		public static int Main(String[] args) {
+			System.Text.StringBuilder argsOut = new System.Text.StringBuilder();
+			for (int i = 0, n = args.Length; i < n; i++) {
+				argsOut.Append(args[i]);
+				argsOut.Append(" ");
+			}
+			
+			string launchArgs = argsOut.ToString();
+			if (launchArgs.Equals("")) {
+				launchArgs = "/c";
+			}
+			
+			string launchMe = ConfigurationManager.AppSettings["ZalraFenPlayerLocation"];
+			
+			if (!File.Exists(launchMe)) {
+				string configLoc = Application.StartupPath + "\\ZalraFen.scr.config";
+				string mess = "ERROR: Could not find the ZalraFen player expected here\n(" + launchMe + ").\n\n";
+				mess += "Try setting the 'ZalraFenPlayerLocation' in this file\n(";
+				mess += configLoc + ").";
+				MessageBox.Show(mess, "ZalraFen Screensaver", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
+				MessageBox.Show(mess);
+				return 1;
+			}
+			
+			ProcessStartInfo psi = new ProcessStartInfo();
+			psi.FileName = launchMe;
+			psi.Arguments = launchArgs;
+			psi.WindowStyle = ProcessWindowStyle.Hidden;
+			psi.UseShellExecute = false;
+            psi.CreateNoWindow = true;
+            Process.Start(psi);
+            return 0;
+        }
+	}
+}

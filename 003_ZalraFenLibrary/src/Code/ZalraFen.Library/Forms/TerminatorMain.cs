@@ -1,0 +1,16 @@
+using ZalraFen.Library.UtilityHelpers;
+
+namespace ZalraFen.Library.Forms
+{
+    public class TerminatorMain : ITerminator
+    {
+        #region ITerminator
+
+        public void Terminate()
+        {
+            UIUtilities.ExitApplication();
+        }
+
+        #endregion // ITerminator
+    }
+}

@@ -1,0 +1,8 @@
+namespace ZalraFen.Library.SignDisplay.Scheduling
+{
+  public interface ITrigger
+  {
+    void Accept( IVisitorTrigger visitor );
+
+  }
+}

@@ -1,0 +1,8 @@
+namespace ZalraFen.Library.SignDisplay.Scheduling
+{
+  public interface IVisitorTrigger
+  {
+    void VisitTimed( TriggerTimed trigger );
+    void VisitTouch( TriggerTouch trigger );
+  }
+}

@@ -1,0 +1,7 @@
+namespace ZalraFen.Library.UtilityHelpers
+{
+  public interface IPercentComplete
+  {
+    void UpdatePercentComplete( float percent );
+  }
+}

@@ -1,0 +1,26 @@
+using System;
+
+namespace ZalraFen.Library.SignDisplay
+{
+    /// <summary>
+    /// <p>Implementation of the AnimationCalculation interface for circular ease out and ease in transitions.</p>
+    /// </summary>
+    public class CircularEaseInOutTransition : IAnimationCalculation
+    {
+        public float Calculate(float relativeTime, float startValue, float change, float duration)
+        {
+            float t = relativeTime / (duration / 2);
+            float tMinusTwice = t - 2;
+            float result = 0;
+            if (t < 1)
+            {
+                result = -change / 2 * (float)(Math.Sqrt((double)(1 - t * t)) - 1) + startValue;
+            }
+            else
+            {
+                result = change / 2 * (float)(Math.Sqrt((double)(1 - tMinusTwice * tMinusTwice)) + 1) + startValue;
+            }
+            return result;
+        }
+    }
+}

@@ -1,0 +1,24 @@
+namespace ZalraFen.Library.SignDisplay
+{
+    /// <summary>
+    /// <p>Implementation of the AnimationCalculation interface for cubic ease out and ease in transitions.</p>
+    /// </summary>
+    public class CubicEaseInOutTransition : IAnimationCalculation
+    {
+        public float Calculate(float relativeTime, float startValue, float change, float duration)
+        {
+            float t = relativeTime / (duration / 2);
+            float tMinusTwo = t - 1;
+            float result = 0;
+            if (t < 1)
+            {
+                result = change / 2 * t * t + startValue;
+            }
+            else
+            {
+                result = -change / 2 * ((tMinusTwo) * (tMinusTwo - 2) - 1) + startValue;
+            }
+            return result;
+        }
+    }
+}

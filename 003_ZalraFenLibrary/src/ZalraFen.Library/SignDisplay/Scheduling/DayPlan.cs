@@ -1,0 +1,68 @@
+namespace ZalraFen.Library.SignDisplay.Scheduling
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Globalization;
+    using System.Linq;
+    using System.Reflection;
+
+    public class DayPlan
+    {
+        private List<ITimedEvent> events;
+
+        public DayPlan()
+        {
+            this.events = new List<ITimedEvent>();
+        }
+
+        public DayPlan PreviousDay { get; set; }
+
+        public void AddEvent(ITimedEvent timedEvent)
+        {
+            this.events.Add(timedEvent);
+        }
+
+        public void SortEventsByTimeOfDay()
+        {
+            this.events.Sort(delegate(ITimedEvent p1, ITimedEvent p2) { return p1.CompareTo(p2); });
+        }
+
+        public ITimedEvent GetMostRecentEventFor(SimpleDate today, TimeOfDay now)
+        {
+            if (today == null || now == null)
+            {
+                var messageFormat = CultureInfo.InvariantCulture;
+                string message = string.Format(
+                                       messageFormat,
+                                       Resources.Resources.UnexpectedNullParameterFormat,
+                                       MethodBase.GetCurrentMethod().Name);
+                ZalrafenStateManager.Instance.LogError(message);
+                return null;
+            }
+
+            int countEvents = this.events.Count();
+            for (int i = countEvents - 1; i >= 0; i--)
+            {
+                ITimedEvent tsimedEvent = this.events.ElementAt(i);
+                SimpleDate tsArt = tsimedEvent.StartDate;
+                if (today.IsBeforeDate(tsArt))
+                {
+                    continue;
+                }
+
+                if (tsimedEvent.IsOneOff && !today.EqualsDate(tsArt))
+                {
+                    continue;
+                }
+
+                TimeOfDay tod = tsimedEvent.TimeOfDay;
+                if (tod.IsBeforeOrEqualsTime(now))
+                {
+                    return tsimedEvent;
+                }
+            }
+
+            return null;
+        }
+    }
+}
