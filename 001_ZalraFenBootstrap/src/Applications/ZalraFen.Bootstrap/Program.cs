@@ -1,3 +1,5 @@
+[assembly: log4net.Config.XmlConfigurator]
+
 namespace ZalraFen.Bootstrap
 {
     using System;

@@ -1,0 +1,58 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+namespace ZalraFen.Tests
+{
+    /// <summary>Runs the project's programs as their users do: a process under Mono, in a folder of the test's own.</summary>
+    internal static class TestSupport
+    {
+        public static string NewFolder()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "zalrafen-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            return folder;
+        }
+
+        public static int RunMono(string exe, string arguments, int timeoutMs = 60000)
+        {
+            var psi = new ProcessStartInfo("mono", "\"" + exe + "\" " + arguments)
+            {
+                UseShellExecute = false,
+                WorkingDirectory = Path.GetDirectoryName(exe)
+            };
+            using (var process = Process.Start(psi))
+            {
+                if (!process.WaitForExit(timeoutMs))
+                {
+                    process.Kill();
+                    throw new TimeoutException(exe + " did not end");
+                }
+                return process.ExitCode;
+            }
+        }
+
+        /// <summary>A small program that writes the arguments it was given to args.txt beside itself.</summary>
+        public static string ArgumentRecorder(string folder)
+        {
+            var script = Path.Combine(folder, "recorder.sh");
+            File.WriteAllText(script, "#!/bin/sh\necho \"$@\" > \"$(dirname \"$0\")/args.txt\"\n");
+            Process.Start("chmod", "+x \"" + script + "\"").WaitForExit();
+            return script;
+        }
+
+        public static string WaitForFile(string path, int timeoutMs = 20000)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!File.Exists(path) || new FileInfo(path).Length == 0)
+            {
+                if (watch.ElapsedMilliseconds > timeoutMs)
+                {
+                    throw new TimeoutException(path + " never came");
+                }
+                System.Threading.Thread.Sleep(100);
+            }
+            return File.ReadAllText(path).Trim();
+        }
+    }
+}
