@@ -1,6 +1,6 @@
 // Stand-in for SlimDX.Windows: RenderForm is a plain Form; MessagePump tells whether the calling thread's
 // Windows Forms message queue is empty, read from Mono's X11 driver (nothing is waiting in the queue,
-// in the X server's buffer, or as a due timer).
+// to be painted, in the X server's buffer, or as a due timer).
 using System;
 using System.Collections;
 using System.Reflection;
@@ -24,7 +24,8 @@ namespace SlimDX.Windows
             get
             {
                 var queue = typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUI").GetMethod("StartLoop", Members).Invoke(null, new object[] { Thread.CurrentThread });
-                if ((int)Queue.GetProperty("Count", Members).GetValue(queue, null) > 0)
+                var paint = Queue.GetProperty("Paint", Members).GetValue(queue, null);
+                if ((int)Queue.GetProperty("Count", Members).GetValue(queue, null) > 0 || (int)paint.GetType().GetProperty("Count", Members).GetValue(paint, null) > 0)
                 {
                     return false;
                 }

@@ -2,13 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using log4net;
-using ZalraFen.Library.Bus;
 using ZalraFen.Library.SignDisplay.Scheduling;
-using ZalraFen.Library.SignDisplay.SignageActions;
 using System.Text;
 using ZalraFen.Library.Resources;
 using System.Globalization;
-using ZalraFen.Library.Logging;
 
 namespace ZalraFen.Library.SignDisplay
 {

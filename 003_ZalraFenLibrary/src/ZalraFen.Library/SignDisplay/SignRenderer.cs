@@ -1,4 +1,3 @@
-using ZalraFen.Library.Extensions;
 using ZalraFen.Library.Forms;
 using ZalraFen.Library.Resources;
 using ZalraFen.Library.SerializationObject;
@@ -9,7 +8,6 @@ using System.Drawing;
 using System.Globalization;
 using System.Linq;
 using AxWMPLib;
-using ZalraFen.Library.Exceptions;
 using SlimDX;
 using SlimDX.Direct2D;
 using SlimDX.Direct3D11;
@@ -39,7 +37,7 @@ namespace ZalraFen.Library.SignDisplay
         private float? downloadProgress = null;
 
         // DirectX
-        private Device device;
+        private SlimDX.Direct3D11.Device device;
         private SwapChain swapChain;
         private RenderTarget renderTarget;
         private float targetWidth;
@@ -96,7 +94,7 @@ namespace ZalraFen.Library.SignDisplay
             }
 
             this.mediaPlayerControl = signageForm.MediaPlayerControl;
-            this.deviceRotation = Library.StateManager.ZalrafenStateManager.Instance.Configuration.SignageRotation;
+            this.deviceRotation = ZalrafenStateManager.Instance.Configuration.SignageRotation;
 
             // Set the target width and height to the render target size not the backbuffer size
             // This is intended to correctly handle the device rotation scenario
@@ -141,14 +139,14 @@ namespace ZalraFen.Library.SignDisplay
             try
             {
                 // Hide error marker when we start playing a new sign
-                Library.StateManager.ZalrafenStateManager.Instance.ShowErrorMarker = false;
+                ZalrafenStateManager.Instance.ShowErrorMarker = false;
 
                 // Log a playback message with the name of the sign
-                Library.StateManager.ZalrafenStateManager.Instance.LogInformation(string.Format(CultureInfo.InvariantCulture,
+                ZalrafenStateManager.Instance.LogInformation(string.Format(CultureInfo.InvariantCulture,
                     Library.Resources.Resources.StartingSignMessageFormat, signName));
 
                 // Hold the play engine while we change the sign
-                if (!Library.StateManager.ZalrafenStateManager.Instance.Configuration.SynchronizedPlayback)
+                if (!ZalrafenStateManager.Instance.Configuration.SynchronizedPlayback)
                 {
                     engine.Hold = true;
                 }
@@ -168,7 +166,7 @@ namespace ZalraFen.Library.SignDisplay
                 // Catch all exceptions so we display an error sign
             catch (Exception e)
             {
-                Library.StateManager.ZalrafenStateManager.Instance.Logger.LogError(e);
+                ZalrafenStateManager.Instance.Logger.LogError(e);
                 if (!(sign is CustomMessageSign))
                 {
                     PlaySign(new CustomMessageSign(Library.Resources.Resources.UnableToPlaySign));
@@ -230,7 +228,7 @@ namespace ZalraFen.Library.SignDisplay
         public void DrawFrame(long animationTimeMs)
         {
             // Redraw the layout to display full screen view
-            if (deviceRotation != Library.StateManager.ZalrafenStateManager.Instance.Configuration.SignageRotation)
+            if (deviceRotation != ZalrafenStateManager.Instance.Configuration.SignageRotation)
             {
                 mediaPlayerControl.Visible = false;
             }
@@ -419,7 +417,7 @@ namespace ZalraFen.Library.SignDisplay
             };
 
             // Create Device and SwapChain
-            Device.CreateWithSwapChain(DriverType.Hardware, DeviceCreationFlags.BgraSupport, desc, out device,
+            SlimDX.Direct3D11.Device.CreateWithSwapChain(DriverType.Hardware, DeviceCreationFlags.BgraSupport, desc, out device,
                 out swapChain);
             backBuffer = Surface.FromSwapChain(swapChain, 0);
 
@@ -529,9 +527,9 @@ namespace ZalraFen.Library.SignDisplay
 
         private void TransformForDeviceRotation()
         {
-            if (Library.StateManager.ZalrafenStateManager.Instance.Configuration.SignageRotation != deviceRotation)
+            if (ZalrafenStateManager.Instance.Configuration.SignageRotation != deviceRotation)
             {
-                deviceRotation = Library.StateManager.ZalrafenStateManager.Instance.Configuration.SignageRotation;
+                deviceRotation = ZalrafenStateManager.Instance.Configuration.SignageRotation;
                 signAnimator.Initialize(currentSign);
             }
 
@@ -645,7 +643,7 @@ namespace ZalraFen.Library.SignDisplay
         private void DrawLoadingProgress(float percentageComplete)
         {
             if (percentageComplete > 0 && percentageComplete < 100 
-                && Library.StateManager.ZalrafenStateManager.Instance.Configuration.DownloadProgressBar)
+                && ZalrafenStateManager.Instance.Configuration.DownloadProgressBar)
             {
                 var loadedBarSize = new SizeF(targetWidth * (percentageComplete/100), targetHeight * 0.01f);
                 var loadedBarRect = new RectangleF(new PointF(0, targetHeight - loadedBarSize.Height), loadedBarSize);
@@ -657,8 +655,8 @@ namespace ZalraFen.Library.SignDisplay
 
         private void DrawDiagnostics()
         {
-            var scalingFactor = Library.StateManager.ZalrafenStateManager.Instance.ApplicationConfiguration.OverlayScalingFactor;
-            if (signResources != null && Library.StateManager.ZalrafenStateManager.Instance.Configuration.DiagnosticsOverlay)
+            var scalingFactor = ZalrafenStateManager.Instance.ApplicationConfiguration.OverlayScalingFactor;
+            if (signResources != null && ZalrafenStateManager.Instance.Configuration.DiagnosticsOverlay)
             {
                 var outputString = SignInformation.GetDiagnosticsText();
                 using (var diagnosticTextLayout = signResources.CreateDiagnosticTextLayout(outputString))
@@ -687,7 +685,7 @@ namespace ZalraFen.Library.SignDisplay
 
         private void DrawStatistics()
         {
-            if (signResources != null && Library.StateManager.ZalrafenStateManager.Instance.Configuration.StatisticsOverlay)
+            if (signResources != null && ZalrafenStateManager.Instance.Configuration.StatisticsOverlay)
             {
                 var frameString = signInformation.GetStatisticsText(CalculateFrameRate());
                
@@ -703,8 +701,8 @@ namespace ZalraFen.Library.SignDisplay
         private void DrawErrorMarker()
         {
             if (signResources != null && 
-                Library.StateManager.ZalrafenStateManager.Instance.Configuration.ErrorMarker &&
-                Library.StateManager.ZalrafenStateManager.Instance.ShowErrorMarker)
+                ZalrafenStateManager.Instance.Configuration.ErrorMarker &&
+                ZalrafenStateManager.Instance.ShowErrorMarker)
             {
                 var origin = new PointF(targetWidth - errorMarkerSize.Width, 0);
                 var marker = new RectangleF(origin, errorMarkerSize);

@@ -1,4 +1,3 @@
-using ZalraFen.Library.Enumerations;
 using ZalraFen.Library.SerializationObject;
 using ZalraFen.Library.UtilityHelpers;
 using SlimDX;

@@ -1,4 +1,5 @@
 using System;
+using ZalraFen.Library.SignDisplay.Scheduling;
 
 namespace ZalraFen.Library.SignDisplay
 {

@@ -1,5 +1,6 @@
 using ZalraFen.Library.SerializationObject;
 using System;
+using ZalraFen.Library.SignDisplay.Scheduling;
 using System.Globalization;
 using System.Linq;
 

@@ -1,9 +1,10 @@
+using ZalraFen.Library.Resources;
+
 namespace ZalraFen.Library.Forms
 {
     using System;
     using System.Globalization;
     using System.Windows.Forms;
-    using ZalraFen.Library.Resources;
 
     /// <summary>
     /// A form that is used to edit the local settings.

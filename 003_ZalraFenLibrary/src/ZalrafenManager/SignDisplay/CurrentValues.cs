@@ -40,7 +40,7 @@ namespace ZalraFen.Library.SignDisplay
         /// <summary>
         /// Gets or sets the Section Object
         /// </summary>
-        public SerializationObject.Section Section { get; set; }
+        public SignDisplay.Section Section { get; set; }
 
         /// <summary>
         /// Gets or sets the Section Time in milliseconds

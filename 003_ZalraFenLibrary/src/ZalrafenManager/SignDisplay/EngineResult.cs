@@ -8,8 +8,8 @@ namespace ZalraFen.Library.SignDisplay
     /// </summary>
     public class EngineResult
     {
-        public SerializationObject.Section Section { get; set; }
-        public SerializationObject.Section ExpectedNextSection { get; set; }
+        public SignDisplay.Section Section { get; set; }
+        public SignDisplay.Section ExpectedNextSection { get; set; }
         public long SectionTime { get; set; }
         public long SignTime { get; set; }
         public Video Video { get; set; }

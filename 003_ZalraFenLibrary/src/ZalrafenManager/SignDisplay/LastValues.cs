@@ -41,7 +41,7 @@ namespace ZalraFen.Library.SignDisplay
         /// <summary>
         /// Gets or sets the last Section
         /// </summary>
-        public SerializationObject.Section Section { get; set; }
+        public SignDisplay.Section Section { get; set; }
 
         /// <summary>
         /// Gets or sets the last Sign iteration

@@ -9,6 +9,8 @@ using log4net;
 using System.Reflection;
 using ContextMenu=ZalraFen.Library.ContextMenu;
 
+[assembly: log4net.Config.XmlConfigurator]
+
 namespace ZalraFen.Win
 {
     public class Program : WindowsFormsApplicationBase

@@ -1,0 +1,10 @@
+namespace ZalraFen.Library.Forms
+{
+    /// <summary>
+    /// Ends the player.
+    /// </summary>
+    public interface ITerminator
+    {
+        void Terminate();
+    }
+}
