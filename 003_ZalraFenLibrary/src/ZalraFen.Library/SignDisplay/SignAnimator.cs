@@ -185,7 +185,7 @@ namespace ZalraFen.Library.SignDisplay
                     }
 
                     // Compute how far into the animation we are
-                    var timeElapsed = animationTimeMilliseconds - startInMilliseconds;
+                    var timeElapsed = Math.Min(animationTimeMilliseconds - startInMilliseconds, durationInMilliseconds);
 
                     if (durationInMilliseconds > 0)
                     {

@@ -9,13 +9,12 @@ namespace ZalraFen.Library.TransitionModes
     using System.Globalization;
     using System.Threading;
     using System.Windows.Forms;
-    using System.Windows.Threading;
 
     public class RegistrationMode
     {
         private PlayerConfigSettings configuration;
         private RegistrationForm form;
-        private DispatcherTimer configRetrievalTimer;
+        private System.Windows.Forms.Timer configRetrievalTimer;
         private bool isConnected = false;
         private bool hasRegistrationDone = false;
         private Thread registrationProcessThread;
@@ -39,9 +38,9 @@ namespace ZalraFen.Library.TransitionModes
         public void GetCurrentConfigSettings()
         {
             // delays updation since there is no device registration
-            configRetrievalTimer = new DispatcherTimer();
+            configRetrievalTimer = new System.Windows.Forms.Timer();
             configRetrievalTimer.Tick += new EventHandler(SendRequestToServerForConfigRetrieval);
-            configRetrievalTimer.Interval = new TimeSpan(0, 0, configuration.DownloadIntervalSmall);
+            configRetrievalTimer.Interval = configuration.DownloadIntervalSmall * 1000;
             configRetrievalTimer.Start();
         }
 
