@@ -7,6 +7,11 @@ namespace ZalraFen.Tests
     /// <summary>Runs the project's programs as their users do: a process under Mono, in a folder of the test's own.</summary>
     internal static class TestSupport
     {
+        public static string Repo(params string[] parts)
+        {
+            return Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", Path.Combine(parts)));
+        }
+
         public static string NewFolder()
         {
             var folder = Path.Combine(Path.GetTempPath(), "zalrafen-" + Guid.NewGuid().ToString("N"));
