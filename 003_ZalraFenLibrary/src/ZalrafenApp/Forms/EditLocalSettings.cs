@@ -80,9 +80,10 @@ namespace ZalraFen.Library.Forms
                     this.stateManager.WriteLocalOptionsToFile();
                     this.stateManager.ServerChanged();
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
                     // don't need to do anything here. It is already logged.
+                    this.stateManager.Logger.LogError(ex);
                 }
             }
 

@@ -1,0 +1,158 @@
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using Xunit;
+
+namespace ZalraFen.Tests
+{
+    /// <summary>
+    /// The player's jobs, run as its users run it. One class, so one player at a time: a player ends any other.
+    /// </summary>
+    public class PlayerJobTests
+    {
+        private static string Config(PlayerRun player, string attribute)
+        {
+            return (string)XDocument.Load(player.Data("config.xml")).Root.Element("config").Attribute(attribute);
+        }
+
+        [Fact]
+        public void FreshStartAsksForTheStartModeAndKeepsTheAnswer()
+        {
+            using (var player = new PlayerRun("localhost:1", startMode: null).Start())
+            {
+                PlayerRun.Xdotool("search --sync --onlyvisible --name ^ZalraFen$");
+                PlayerRun.Xdotool("key Return");
+                var options = Path.Combine(player.Folder, "LocalOptions.xml");
+                player.Wait(() => File.Exists(options) && File.ReadAllText(options).Contains("<startMode>full-screen</startMode>"), 30000, "the answer kept");
+            }
+        }
+
+        [Fact]
+        public void ConfigureArgumentShowsItsMessageAndEnds()
+        {
+            using (var player = new PlayerRun("localhost:1").Start("/c"))
+            {
+                PlayerRun.Xdotool("search --sync --onlyvisible --name ^ZalraFen$");
+                PlayerRun.Xdotool("key Return");
+                player.Wait(() => player.HasExited, 30000, "the player to end");
+                Assert.False(File.Exists(player.Data("config.xml")));
+            }
+        }
+
+        [Fact]
+        public void ScreensaverEndsOnAKey()
+        {
+            using (var player = new PlayerRun("localhost:1").Registered(false).Start("/s"))
+            {
+                player.WaitForLog("Signage started.");
+                PlayerRun.Xdotool("search --sync --onlyvisible --name \"ZalraFen Player\" windowactivate --sync");
+                Assert.False(player.HasExited);
+                PlayerRun.Xdotool("key a");
+                player.Wait(() => player.HasExited, 30000, "the screensaver to end");
+            }
+        }
+
+        [Fact]
+        public void RegistersWithTheServerAndMovesOnToSignage()
+        {
+            using (var server = new ServerRun())
+            using (var player = new PlayerRun(server.Name).Start())
+            {
+                player.WaitForLog("Signage started.");
+                Assert.Equal("1", Config(player, "zone_id"));
+                Assert.NotEqual("0", Config(player, "device_id"));
+            }
+        }
+
+        [Fact]
+        public void NewConfigIsSavedAndApplied()
+        {
+            using (var server = new ServerRun())
+            using (var player = new PlayerRun(server.Name).Registered(false))
+            {
+                var device = XDocument.Load(Path.Combine(server.Content, "device.xml"));
+                device.Root.Element("config").SetAttributeValue("config_version", 2);
+                device.Root.Element("config").SetAttributeValue("zone_name", "Foyer");
+                device.Save(Path.Combine(server.Content, "device.xml"));
+
+                player.Start();
+                player.WaitForLog("New configuration received.");
+                Assert.Equal("Foyer", Config(player, "zone_name"));
+                Assert.Equal("2", Config(player, "config_version"));
+            }
+        }
+
+        [Fact]
+        public void ManifestFilesAreDownloadedCachedAndPlayed()
+        {
+            using (var server = new ServerRun())
+            using (var player = new PlayerRun(server.Name).Registered(false).Start())
+            {
+                player.WaitForLog("Starting sign Welcome.");
+                Assert.True(File.Exists(player.Data("manifest.xml")));
+                Assert.True(File.Exists(player.Data("Reference", "1", "Welcome.xml")));
+                Assert.True(File.Exists(player.Data("Media", "logo1", "logo.png")));
+                Assert.True(File.Exists(player.Data("Media", "clip1", "clip.mp4.slice.xml")));
+                Assert.False(File.Exists(player.Data("manifest_pending.xml")));
+            }
+        }
+
+        [Fact]
+        public void CachedContentPlaysWithoutTheServer()
+        {
+            using (var player = new PlayerRun("localhost:1").Registered(true).Start())
+            {
+                player.WaitForLog("Starting sign Welcome.");
+            }
+        }
+
+        [Fact]
+        public void AdoptingAManifestPurgesFilesNoManifestNames()
+        {
+            using (var server = new ServerRun())
+            using (var player = new PlayerRun(server.Name).Registered(true))
+            {
+                var stale = player.Data("Media", "old1", "stale.png");
+                Directory.CreateDirectory(Path.GetDirectoryName(stale));
+                File.WriteAllText(stale, "old");
+                var manifest = XDocument.Load(Path.Combine(server.Content, "manifest.xml"));
+                manifest.Root.SetAttributeValue("version", 2);
+                manifest.Save(Path.Combine(server.Content, "manifest.xml"));
+
+                player.Start();
+                player.WaitForLog("Purged files (1)");
+                Assert.False(File.Exists(stale));
+                Assert.True(File.Exists(player.Data("Media", "logo1", "logo.png")));
+            }
+        }
+
+        [Fact]
+        public void DiagnosticsCommandUploadsTheReport()
+        {
+            using (var server = new ServerRun())
+            using (var player = new PlayerRun(server.Name).Registered(false))
+            {
+                Directory.CreateDirectory(Path.Combine(server.Content, "commands"));
+                File.WriteAllText(Path.Combine(server.Content, "commands", "1.xml"), "<device><command id='1' command='diagnostics' /></device>");
+
+                player.Start();
+                var report = Path.Combine(server.Uploads, "7_diagnostics.html");
+                player.Wait(() => File.Exists(report), 60000, "the diagnostics report at the server");
+                Assert.Contains("Command received: diagnostics", File.ReadAllText(report));
+                player.WaitForLog("diagnostics.html uploaded.");
+                Assert.False(File.Exists(Path.Combine(player.Folder, "Images", "diagnostics.html")));
+            }
+        }
+
+        [Fact]
+        public void AnUnreachableServerIsLoggedAndThePlayerGoesOn()
+        {
+            using (var player = new PlayerRun("localhost:1").Registered(false).Start())
+            {
+                player.WaitForLog("ERROR ZalraFen.Library.EventLogging.EventLogger - Download of https://localhost:1/api/device?action=config");
+                System.Threading.Thread.Sleep(3000);
+                Assert.False(player.HasExited);
+            }
+        }
+    }
+}

@@ -1,0 +1,223 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Xml.Linq;
+
+namespace ZalraFen.Tests
+{
+    /// <summary>
+    /// The player as its users run it: a copy of the built ZalraFen.Win.exe in a folder of the test's own, its config
+    /// pointed at the content server's stand-in, run under Mono on the tests' display (with a window manager, which
+    /// Windows Forms needs to activate a form).
+    /// </summary>
+    internal sealed class PlayerRun : IDisposable
+    {
+        private static readonly Lazy<bool> WindowManager = new Lazy<bool>(() =>
+        {
+            Process.Start(new ProcessStartInfo("openbox") { UseShellExecute = false, RedirectStandardError = true });
+            Thread.Sleep(1000);
+            return true;
+        });
+
+        private Process process;
+
+        public PlayerRun(string serverName, string startMode = "window")
+        {
+            Folder = TestSupport.NewFolder();
+            var built = TestSupport.Repo("004_ZalraFenWindow", "src", "trunk", "ZalraFen.Window", "bin", "Debug");
+            foreach (var file in Directory.GetFiles(built, "*", SearchOption.AllDirectories).Where(IsBuilt))
+            {
+                var target = Path.Combine(Folder, file.Substring(built.Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
+
+            var config = XDocument.Load(Exe + ".config");
+            foreach (var setting in config.Root.Element("appSettings").Elements("add"))
+            {
+                switch ((string)setting.Attribute("key"))
+                {
+                    case "DefaultZalraFenServerName": setting.SetAttributeValue("value", serverName); break;
+                    case "DownloadIntervalShort": setting.SetAttributeValue("value", "1"); break;
+                }
+            }
+
+            config.Save(Exe + ".config");
+            if (startMode != null)
+            {
+                File.WriteAllText(Path.Combine(Folder, "LocalOptions.xml"),
+                    "<localOptions><serverName>" + serverName + "</serverName><startMode>" + startMode + "</startMode><screenName /></localOptions>");
+            }
+        }
+
+        public string Folder { get; private set; }
+
+        /// <summary>What the build made, not what an earlier start of the built player left there.</summary>
+        private static bool IsBuilt(string file)
+        {
+            var name = Path.GetFileName(file);
+            return !file.Contains("/Data/") && name != "LocalOptions.xml" && !name.EndsWith(".log");
+        }
+
+        public string Exe { get { return Path.Combine(Folder, "ZalraFen.Win.exe"); } }
+
+        public string Log
+        {
+            get
+            {
+                var path = Path.Combine(Folder, "ZalraFen.Win.log");
+                if (!File.Exists(path))
+                {
+                    return string.Empty;
+                }
+
+                using (var reader = new StreamReader(new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                {
+                    return reader.ReadToEnd();
+                }
+            }
+        }
+
+        public bool HasExited { get { return process.HasExited; } }
+
+        public string Data(params string[] parts)
+        {
+            return Path.Combine(Folder, "Data", Path.Combine(parts));
+        }
+
+        /// <summary>The cache of a registered player of the stand-in's zone, with its example manifest downloaded when asked.</summary>
+        public PlayerRun Registered(bool withManifest)
+        {
+            Directory.CreateDirectory(Data());
+            var device = XDocument.Load(TestPlayer.Content("device.xml"));
+            device.Root.Element("config").SetAttributeValue("device_id", 7);
+            device.Root.Element("config").SetAttributeValue("download_interval", 1);
+            device.Save(Data("config.xml"));
+            if (withManifest)
+            {
+                File.Copy(TestPlayer.Content("manifest.xml"), Data("manifest.xml"));
+                Copy(TestPlayer.Content("signs", "Welcome.xml"), Data("Reference", "1", "Welcome.xml"));
+                Copy(TestPlayer.Content("playlists", "Videos"), Data("Reference", "1", "Videos"));
+                Copy(TestPlayer.Content("images", "logo.png"), Data("Media", "logo1", "logo.png"));
+                Copy(TestPlayer.Content("videos", "clip.mp4"), Data("Media", "clip1", "clip.mp4"));
+                Copy(TestPlayer.Content("slices", "clip.mp4.xml"), Data("Media", "clip1", "clip.mp4.slice.xml"));
+            }
+
+            return this;
+        }
+
+        public PlayerRun Start(string arguments = "")
+        {
+            var ready = WindowManager.Value;
+            process = Process.Start(new ProcessStartInfo("mono", "\"" + Exe + "\" " + arguments) { UseShellExecute = false, WorkingDirectory = Folder });
+            return this;
+        }
+
+        public void WaitForLog(string text, int timeoutMs = 60000)
+        {
+            Wait(() => Log.Contains(text), timeoutMs, "the log to say: " + text + "\n" + Log);
+        }
+
+        public void Wait(Func<bool> condition, int timeoutMs, string what)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!condition())
+            {
+                if (watch.ElapsedMilliseconds > timeoutMs)
+                {
+                    throw new TimeoutException("Waited in vain for " + what);
+                }
+
+                Thread.Sleep(200);
+            }
+        }
+
+        /// <summary>Sends keys or mouse actions to the display, as a user would (xdotool).</summary>
+        public static string Xdotool(string arguments)
+        {
+            var psi = new ProcessStartInfo("xdotool", arguments) { UseShellExecute = false, RedirectStandardOutput = true };
+            using (var tool = Process.Start(psi))
+            {
+                if (!tool.WaitForExit(60000))
+                {
+                    tool.Kill();
+                    throw new TimeoutException("xdotool " + arguments);
+                }
+
+                return tool.StandardOutput.ReadToEnd().Trim();
+            }
+        }
+
+        public void Dispose()
+        {
+            if (process != null && !process.HasExited)
+            {
+                process.Kill();
+                process.WaitForExit();
+            }
+        }
+
+        private static void Copy(string source, string target)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(target));
+            File.Copy(source, target, true);
+        }
+    }
+
+    /// <summary>
+    /// The content server's stand-in, as the README starts it, on a free loopback port, serving a copy of the example
+    /// content that the test may change, its certificate trusted by Mono.
+    /// </summary>
+    internal sealed class ServerRun : IDisposable
+    {
+        private readonly Process process;
+
+        public ServerRun()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            Port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+
+            var folder = TestSupport.NewFolder();
+            Content = Path.Combine(folder, "Content");
+            Uploads = Path.Combine(folder, "Uploads");
+            var source = TestPlayer.Content();
+            foreach (var file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+            {
+                var target = Path.Combine(Content, file.Substring(source.Length).TrimStart(Path.DirectorySeparatorChar));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
+
+            var certificate = Path.Combine(folder, "server.pem");
+            var server = TestSupport.Repo("stubs", "ZalraFenServer", "bin", "Debug", "ZalraFenServer.dll");
+            process = Process.Start(new ProcessStartInfo("dotnet",
+                string.Format("\"{0}\" --port {1} --content \"{2}\" --uploads \"{3}\" --cert \"{4}\"", server, Port, Content, Uploads, certificate))
+            { UseShellExecute = false, RedirectStandardOutput = true });
+            process.StandardOutput.ReadLine();
+            Process.Start(new ProcessStartInfo("cert-sync", "--quiet --user \"" + certificate + "\"") { UseShellExecute = false }).WaitForExit();
+        }
+
+        public int Port { get; private set; }
+
+        public string Name { get { return "localhost:" + Port; } }
+
+        public string Content { get; private set; }
+
+        public string Uploads { get; private set; }
+
+        public void Dispose()
+        {
+            if (!process.HasExited)
+            {
+                process.Kill();
+                process.WaitForExit();
+            }
+        }
+    }
+}
