@@ -20,7 +20,7 @@ namespace ZalraFen.Tests
         {
             using (var player = new PlayerRun("localhost:1", startMode: null).Start())
             {
-                PlayerRun.Xdotool("search --sync --onlyvisible --name ^ZalraFen$");
+                player.ActivateWindow("^ZalraFen$");
                 PlayerRun.Xdotool("key Return");
                 var options = Path.Combine(player.Folder, "LocalOptions.xml");
                 player.Wait(() => File.Exists(options) && File.ReadAllText(options).Contains("<startMode>full-screen</startMode>"), 30000, "the answer kept");
@@ -32,7 +32,7 @@ namespace ZalraFen.Tests
         {
             using (var player = new PlayerRun("localhost:1").Start("/c"))
             {
-                PlayerRun.Xdotool("search --sync --onlyvisible --name ^ZalraFen$");
+                player.ActivateWindow("^ZalraFen$");
                 PlayerRun.Xdotool("key Return");
                 player.Wait(() => player.HasExited, 30000, "the player to end");
                 Assert.False(File.Exists(player.Data("config.xml")));
@@ -45,10 +45,25 @@ namespace ZalraFen.Tests
             using (var player = new PlayerRun("localhost:1").Registered(false).Start("/s"))
             {
                 player.WaitForLog("Signage started.");
-                PlayerRun.Xdotool("search --sync --onlyvisible --name \"ZalraFen Player\" windowactivate --sync");
+                player.ActivateWindow("ZalraFen Player");
                 Assert.False(player.HasExited);
                 PlayerRun.Xdotool("key a");
                 player.Wait(() => player.HasExited, 30000, "the screensaver to end");
+            }
+        }
+
+        [Fact]
+        public void SettingsEditorSavesTheStartMode()
+        {
+            using (var player = new PlayerRun("localhost:1").Registered(false).Start())
+            {
+                player.WaitForLog("Signage started.");
+                player.ActivateWindow("ZalraFen Player");
+                PlayerRun.Xdotool("key E");
+                player.WaitForLog("Engineering mode started.");
+                PlayerRun.Xdotool("sleep 1 key Return sleep 1 key shift+Tab Up shift+Tab shift+Tab shift+Tab shift+Tab space");
+                var options = Path.Combine(player.Folder, "LocalOptions.xml");
+                player.Wait(() => File.ReadAllText(options).Contains("<startMode>full-screen</startMode>"), 30000, "the start mode saved");
             }
         }
 

@@ -136,6 +136,12 @@ namespace ZalraFen.Tests
             }
         }
 
+        /// <summary>Waits for a window of this player to be shown, and activates it.</summary>
+        public void ActivateWindow(string name)
+        {
+            Xdotool("search --sync --onlyvisible --pid " + process.Id + " --name \"" + name + "\" windowactivate --sync");
+        }
+
         /// <summary>Sends keys or mouse actions to the display, as a user would (xdotool).</summary>
         public static string Xdotool(string arguments)
         {
