@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
@@ -14,9 +15,18 @@ namespace ZalraFen.Tests
     /// <summary>
     /// The player's forms as the state manager joins them, in the tests' own process.
     /// </summary>
-    public class PlayerFormTests
+    public class PlayerFormTests : System.IDisposable
     {
         private readonly ZalrafenStateManager player = TestPlayer.Instance;
+
+        /// <summary>Hides the forms shown here, so that they take no keys meant for a player the next tests run.</summary>
+        public void Dispose()
+        {
+            foreach (var form in Application.OpenForms.Cast<Form>().ToList())
+            {
+                form.Hide();
+            }
+        }
 
         private static T Field<T>(object owner, string name)
         {

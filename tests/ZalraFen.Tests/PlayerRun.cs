@@ -124,16 +124,7 @@ namespace ZalraFen.Tests
 
         public void Wait(Func<bool> condition, int timeoutMs, string what)
         {
-            var watch = Stopwatch.StartNew();
-            while (!condition())
-            {
-                if (watch.ElapsedMilliseconds > timeoutMs)
-                {
-                    throw new TimeoutException("Waited in vain for " + what);
-                }
-
-                Thread.Sleep(200);
-            }
+            TestSupport.WaitUntil(condition, timeoutMs, what);
         }
 
         /// <summary>Waits for a window of this player to be shown, and activates it.</summary>

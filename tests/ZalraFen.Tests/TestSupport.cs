@@ -46,17 +46,23 @@ namespace ZalraFen.Tests
             return script;
         }
 
-        public static string WaitForFile(string path, int timeoutMs = 20000)
+        public static void WaitUntil(Func<bool> condition, int timeoutMs, string what)
         {
             var watch = Stopwatch.StartNew();
-            while (!File.Exists(path) || new FileInfo(path).Length == 0)
+            while (!condition())
             {
                 if (watch.ElapsedMilliseconds > timeoutMs)
                 {
-                    throw new TimeoutException(path + " never came");
+                    throw new TimeoutException("Waited in vain for " + what);
                 }
-                System.Threading.Thread.Sleep(100);
+
+                System.Threading.Thread.Sleep(200);
             }
+        }
+
+        public static string WaitForFile(string path, int timeoutMs = 20000)
+        {
+            WaitUntil(() => File.Exists(path) && new FileInfo(path).Length > 0, timeoutMs, path);
             return File.ReadAllText(path).Trim();
         }
     }
