@@ -20,10 +20,9 @@ namespace ZalraFen.Tests
         {
             using (var player = new PlayerRun("localhost:1", startMode: null).Start())
             {
-                player.ActivateWindow("^ZalraFen$");
-                PlayerRun.Xdotool("key Return");
                 var options = Path.Combine(player.Folder, "LocalOptions.xml");
-                player.Wait(() => File.Exists(options) && File.ReadAllText(options).Contains("<startMode>full-screen</startMode>"), 30000, "the answer kept");
+                player.Wait(() => File.Exists(options) || !player.PressWhileRunning("^ZalraFen$", "Return"), 30000, "the answer kept");
+                Assert.Contains("<startMode>full-screen</startMode>", File.ReadAllText(options));
             }
         }
 
@@ -32,9 +31,7 @@ namespace ZalraFen.Tests
         {
             using (var player = new PlayerRun("localhost:1").Start("/c"))
             {
-                player.ActivateWindow("^ZalraFen$");
-                PlayerRun.Xdotool("key Return");
-                player.Wait(() => player.HasExited, 30000, "the player to end");
+                player.Wait(() => !player.PressWhileRunning("^ZalraFen$", "Return"), 30000, "the player to end");
                 Assert.False(File.Exists(player.Data("config.xml")));
             }
         }
@@ -47,8 +44,7 @@ namespace ZalraFen.Tests
                 player.WaitForLog("Signage started.");
                 player.ActivateWindow("ZalraFen Player");
                 Assert.False(player.HasExited);
-                PlayerRun.Xdotool("key a");
-                player.Wait(() => player.HasExited, 30000, "the screensaver to end");
+                player.Wait(() => !player.PressWhileRunning("ZalraFen Player", "a"), 30000, "the screensaver to end");
             }
         }
 
@@ -58,9 +54,8 @@ namespace ZalraFen.Tests
             using (var player = new PlayerRun("localhost:1").Registered(false).Start())
             {
                 player.WaitForLog("Signage started.");
-                player.ActivateWindow("ZalraFen Player");
-                PlayerRun.Xdotool("key E");
-                player.WaitForLog("Engineering mode started.");
+                player.Wait(() => player.Log.Contains("Engineering mode started.") || !player.PressWhileRunning("ZalraFen Player", "E"), 30000, "the engineering form");
+                Assert.Contains("Engineering mode started.", player.Log);
                 PlayerRun.Xdotool("sleep 1 key Return sleep 1 key shift+Tab Up shift+Tab shift+Tab shift+Tab shift+Tab space");
                 var options = Path.Combine(player.Folder, "LocalOptions.xml");
                 player.Wait(() => File.ReadAllText(options).Contains("<startMode>full-screen</startMode>"), 30000, "the start mode saved");

@@ -101,6 +101,8 @@ namespace ZalraFen.Tests
             {
                 File.Copy(TestPlayer.Content("manifest.xml"), Data("manifest.xml"));
                 Copy(TestPlayer.Content("signs", "Welcome.xml"), Data("Reference", "1", "Welcome.xml"));
+                Copy(TestPlayer.Content("signs", "Offers.xml"), Data("Reference", "1", "Offers.xml"));
+                Copy(TestPlayer.Content("sequences", "Morning"), Data("Reference", "morning1", "Morning"));
                 Copy(TestPlayer.Content("playlists", "Videos"), Data("Reference", "1", "Videos"));
                 Copy(TestPlayer.Content("images", "logo.png"), Data("Media", "logo1", "logo.png"));
                 Copy(TestPlayer.Content("videos", "clip.mp4"), Data("Media", "clip1", "clip.mp4"));
@@ -110,9 +112,15 @@ namespace ZalraFen.Tests
             return this;
         }
 
-        public PlayerRun Start(string arguments = "")
+        /// <summary>Starts a window manager on the tests' display, once.</summary>
+        public static void EnsureWindowManager()
         {
             var ready = WindowManager.Value;
+        }
+
+        public PlayerRun Start(string arguments = "")
+        {
+            EnsureWindowManager();
             process = Process.Start(new ProcessStartInfo("mono", "\"" + Exe + "\" " + arguments) { UseShellExecute = false, WorkingDirectory = Folder });
             return this;
         }
@@ -131,6 +139,22 @@ namespace ZalraFen.Tests
         public void ActivateWindow(string name)
         {
             Xdotool("search --sync --onlyvisible --pid " + process.Id + " --name \"" + name + "\" windowactivate --sync");
+        }
+
+        /// <summary>
+        /// Presses a key on a window of this player while it runs, giving it a moment to act: a key pressed while the
+        /// window manager still hands the focus around can go astray, so callers press again until it shows.
+        /// </summary>
+        public bool PressWhileRunning(string window, string key)
+        {
+            if (!process.HasExited)
+            {
+                ActivateWindow(window);
+                Xdotool("key " + key);
+                Thread.Sleep(1500);
+            }
+
+            return !process.HasExited;
         }
 
         /// <summary>Sends keys or mouse actions to the display, as a user would (xdotool).</summary>

@@ -45,6 +45,7 @@ namespace ZalraFen.Library.SignDisplay
             if (bundle == null || bundle.MainSequence == null)
             {
                 PlayMessageSign(Resources.Resources.NoSignAvailable);
+                return;
             }
 
             if (!ZalrafenStateManager.Instance.Configuration.SynchronizedPlayback)
