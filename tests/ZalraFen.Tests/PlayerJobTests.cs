@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -151,6 +152,30 @@ namespace ZalraFen.Tests
                 Assert.Contains("Command received: diagnostics", File.ReadAllText(report));
                 player.WaitForLog("diagnostics.html uploaded.");
                 Assert.False(File.Exists(Path.Combine(player.Folder, "Images", "diagnostics.html")));
+            }
+        }
+
+        [Fact]
+        public void UnregisterCommandClearsTheDataAndRestartsUnregistered()
+        {
+            using (var server = new ServerRun())
+            using (var player = new PlayerRun(server.Name).Registered(true))
+            {
+                Directory.CreateDirectory(Path.Combine(server.Content, "commands"));
+                File.WriteAllText(Path.Combine(server.Content, "commands", "1.xml"), "<device><command id='1' command='unregister' /></device>");
+                try
+                {
+                    player.Start();
+                    player.WaitForLog("Unregistering the device.");
+                    player.Wait(() => player.HasExited, 30000, "the old player to end");
+                    player.WaitForLog("Registration started.");
+                    player.Wait(() => File.Exists(player.Data("config.xml")) && Config(player, "device_id") == "1", 60000, "a new registration");
+                    Assert.False(File.Exists(player.Data("Reference", "1", "Welcome.xml")));
+                }
+                finally
+                {
+                    Process.Start("pkill", "-f " + player.Exe).WaitForExit();
+                }
             }
         }
 
