@@ -58,7 +58,7 @@ namespace ZalraFen.Library.Forms
             base.OnActivated(e);
             if (this.stateManager.ShowErrorMarker)
             {
-                string recentErrorMessage = this.stateManager.Logger.ErrorMessages.FirstOrDefault();
+                string recentErrorMessage = this.stateManager.Logger.ErrorMessages.LastOrDefault();
                 if (!string.IsNullOrWhiteSpace(recentErrorMessage))
                 {
                     this.recentError.Text = string.Format(CultureInfo.InvariantCulture, "{0}", recentErrorMessage);
