@@ -181,6 +181,10 @@ namespace ZalraFen.Tests
             Assert.Equal(0.75f, middle.Opacity.Value, 3);
             Assert.Equal(192f / 255, end.BackgroundColour.Value.Green, 3);
             Assert.Equal(1f, start.BackgroundColour.Value.Red, 3);
+
+            // a style the end styles leave out stays where it started
+            sign.Animations.AnimationNode.Single().EndStyles.BackgroundColor = null;
+            Assert.Equal(1f, animator.GetAnimatedValues(sign, banner, 8000).BackgroundColour.Value.Red, 3);
         }
 
         [Fact]

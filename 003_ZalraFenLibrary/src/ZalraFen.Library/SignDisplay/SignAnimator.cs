@@ -174,14 +174,14 @@ namespace ZalraFen.Library.SignDisplay
 
                     if (animation.EndStyles != null)
                     {
-                        endLeft = animation.EndStyles.Left;
-                        endTop = animation.EndStyles.Top;
-                        endWidth = animation.EndStyles.Width;
-                        endHeight = animation.EndStyles.Height;
-                        endOpacity = animation.EndStyles.Opacity;
-                        endScale = animation.EndStyles.Scale;
-                        endRotation = animation.EndStyles.Rotation;
-                        endColour = GetColour(animation.EndStyles.BackgroundColor);
+                        endLeft = animation.EndStyles.Left ?? startLeft;
+                        endTop = animation.EndStyles.Top ?? startTop;
+                        endWidth = animation.EndStyles.Width ?? startWidth;
+                        endHeight = animation.EndStyles.Height ?? startHeight;
+                        endOpacity = animation.EndStyles.Opacity ?? startOpacity;
+                        endScale = animation.EndStyles.Scale ?? startScale;
+                        endRotation = animation.EndStyles.Rotation ?? startRotation;
+                        endColour = GetColour(animation.EndStyles.BackgroundColor) ?? startColour;
                     }
 
                     // Compute how far into the animation we are
