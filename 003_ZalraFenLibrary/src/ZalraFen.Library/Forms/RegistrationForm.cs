@@ -78,7 +78,7 @@ namespace ZalraFen.Library.Forms
         /// <param name="imageFilePath">The image file.</param>
         public void UpdateImage(RegistrationState state, string imageFilePath)
         {
-            this.OnUiThread(() => this.stepImages[state].Image = File.Exists(imageFilePath) ? Image.FromFile(imageFilePath) : null);
+            this.OnUiThread(() => this.stepImages[state].Image = LoadImageFile(imageFilePath));
         }
 
         /// <summary>
@@ -101,7 +101,11 @@ namespace ZalraFen.Library.Forms
 
         private static Image LoadImage(string fileName)
         {
-            var path = ZalrafenStateManager.Instance.ApplicationConfiguration.ImagesFolder + fileName;
+            return LoadImageFile(ZalrafenStateManager.Instance.ApplicationConfiguration.ImagesFolder + fileName);
+        }
+
+        private static Image LoadImageFile(string path)
+        {
             return File.Exists(path) ? Image.FromFile(path) : null;
         }
 
