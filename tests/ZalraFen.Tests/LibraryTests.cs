@@ -18,16 +18,9 @@ namespace ZalraFen.Tests
     {
         private readonly ZalrafenStateManager player = TestPlayer.Instance;
 
-        private static XmlDocument Xml(string text)
-        {
-            var document = new XmlDocument();
-            document.LoadXml(text);
-            return document;
-        }
-
         private static XmlDocument ContentXml(params string[] parts)
         {
-            return Xml(File.ReadAllText(TestPlayer.Content(parts)));
+            return TestSupport.Xml(File.ReadAllText(TestPlayer.Content(parts)));
         }
 
         private static PlayerConfigSettings Registered()
@@ -83,11 +76,11 @@ namespace ZalraFen.Tests
             Assert.Equal(10000, playlist.FileNodes.Single().Slice.Duration);
 
             var sequence = (Sequence)XmlSerializerHelper.Deserialize(
-                Xml("<query><row id='1' repeat='2' sign_name='Welcome' playlist_name='' /></query>"), typeof(Sequence), "Morning");
+                TestSupport.Xml("<query><row id='1' repeat='2' sign_name='Welcome' playlist_name='' /></query>"), typeof(Sequence), "Morning");
             Assert.Equal("Morning", sequence.Name);
             Assert.Equal(2, sequence.RowNodes.Single().Repeat);
 
-            Assert.Null(XmlSerializerHelper.Deserialize(Xml("<playlist />"), typeof(Sign)));
+            Assert.Null(XmlSerializerHelper.Deserialize(TestSupport.Xml("<playlist />"), typeof(Sign)));
         }
 
         [Fact]
@@ -113,7 +106,7 @@ namespace ZalraFen.Tests
         public void ConfigReplyIsAppliedAndABadSynchronisationModeLogged()
         {
             var config = new PlayerConfigSettings(player.ApplicationConfiguration);
-            config.SaveConfigSettings((Device)XmlSerializerHelper.Deserialize(Xml(
+            config.SaveConfigSettings((Device)XmlSerializerHelper.Deserialize(TestSupport.Xml(
                 "<device><config device_id='7' device_name='Hall' config_version='3' download_interval='30' zone_id='2' site_name='Lobby' " +
                 "rotation='90' show_progress='1' error_marker='1' show_stats='0' debug_toast='1' time_sync='ntp.local' synchronisation_method='Ntp' /></device>"),
                 typeof(Device)));
@@ -126,7 +119,7 @@ namespace ZalraFen.Tests
             Assert.Equal(SynchronizationMode.Ntp, config.SynchronizationMethod);
             Assert.True(config.SynchronizedPlayback);
 
-            config.SaveConfigSettings((Device)XmlSerializerHelper.Deserialize(Xml(
+            config.SaveConfigSettings((Device)XmlSerializerHelper.Deserialize(TestSupport.Xml(
                 "<device><config device_id='7' download_interval='30' zone_id='2' synchronisation_method='Sometimes' /></device>"), typeof(Device)));
             Assert.Equal(SynchronizationMode.None, config.SynchronizationMethod);
             Assert.Equal("time.windows.com", config.NtpServer);
@@ -152,7 +145,7 @@ namespace ZalraFen.Tests
         public void DownloadAssessorListsWhereEachFileOfAManifestComesFromAndGoes()
         {
             var config = Registered();
-            var manifest = (Manifest)XmlSerializerHelper.Deserialize(Xml(
+            var manifest = (Manifest)XmlSerializerHelper.Deserialize(TestSupport.Xml(
                 "<manifest version='2'><playlists><playlist name='Videos' version='4' /></playlists><signs><sign name='Welcome' version='3' /></signs>" +
                 "<assets><asset type='3' name='Morning' mac='seq9' /><asset type='1' name='other' mac='x' /></assets>" +
                 "<fonts><font name='Brand Sans' file='brand.ttf' /></fonts><zones /></manifest>"), typeof(Manifest));

@@ -32,63 +32,42 @@ namespace ZalraFen.Tests
         {
             PlayerRun.EnsureWindowManager();
             player.Transition(ZalrafenState.Signage);
-            form = Field<SignageForm>(player, "signageForm");
+            form = TestSupport.Field<SignageForm>(player, "signageForm");
             form.Activate();
-            TestSupport.WaitUntil(() => { Application.DoEvents(); return Field<object>(form, "signRenderer") != null; }, 20000, "the signage form activated");
-            Cache(TestPlayer.Content("slices", "clip.mp4.xml"), NetworkManager.GetSecondaryFilePath("videos", "clip1") + "clip.mp4.slice.xml");
-            Cache(TestPlayer.Content("images", "logo.png"), NetworkManager.GetSecondaryFilePath("images", "logo1") + "logo.png");
+            TestSupport.WaitUntil(() => { Application.DoEvents(); return TestSupport.Field<object>(form, "signRenderer") != null; }, 20000, "the signage form activated");
+            TestSupport.CopyFile(TestPlayer.Content("slices", "clip.mp4.xml"), NetworkManager.GetSecondaryFilePath("videos", "clip1") + "clip.mp4.slice.xml");
+            TestSupport.CopyFile(TestPlayer.Content("images", "logo.png"), NetworkManager.GetSecondaryFilePath("images", "logo1") + "logo.png");
         }
 
-        private IBundlePlayer Bundles { get { return Field<IBundlePlayer>(form, "bundlePlayer"); } }
+        private IBundlePlayer Bundles { get { return TestSupport.Field<IBundlePlayer>(form, "bundlePlayer"); } }
 
-        private object Renderer { get { return Field<object>(form, "signRenderer"); } }
+        private object Renderer { get { return TestSupport.Field<object>(form, "signRenderer"); } }
 
         public void Dispose()
         {
-            foreach (var open in Application.OpenForms.Cast<Form>().ToList())
-            {
-                open.Hide();
-            }
-        }
-
-        private static void Cache(string source, string target)
-        {
-            Directory.CreateDirectory(Path.GetDirectoryName(target));
-            File.Copy(source, target, true);
-        }
-
-        private static T Field<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-        }
-
-        private static XmlDocument Xml(string text)
-        {
-            var document = new XmlDocument();
-            document.LoadXml(text);
-            return document;
+            TestPlayer.HideForms();
         }
 
         private static Sign LoadSign(string file, string name, string events = "")
         {
             var text = File.ReadAllText(TestPlayer.Content("signs", file)).Replace("<events />", "<events>" + events + "</events>");
-            return (Sign)XmlSerializerHelper.Deserialize(Xml(text), typeof(Sign), name);
+            return (Sign)XmlSerializerHelper.Deserialize(TestSupport.Xml(text), typeof(Sign), name);
         }
 
         private static Sequence LoadSequence(string name, params string[] signs)
         {
             var rows = string.Concat(signs.Select(s => "<row repeat='1' playlist_name='' sign_name='" + s + "' />"));
-            return (Sequence)XmlSerializerHelper.Deserialize(Xml("<query>" + rows + "</query>"), typeof(Sequence), name);
+            return (Sequence)XmlSerializerHelper.Deserialize(TestSupport.Xml("<query>" + rows + "</query>"), typeof(Sequence), name);
         }
 
         private static Manifest LoadManifest(string zone, string signlists = "")
         {
-            return (Manifest)XmlSerializerHelper.Deserialize(Xml("<manifest version='9'><signlists>" + signlists + "</signlists><zones><zone id='1' plname='Videos' " + zone + " /></zones></manifest>"), typeof(Manifest));
+            return (Manifest)XmlSerializerHelper.Deserialize(TestSupport.Xml("<manifest version='9'><signlists>" + signlists + "</signlists><zones><zone id='1' plname='Videos' " + zone + " /></zones></manifest>"), typeof(Manifest));
         }
 
         private void Play(Manifest manifest, params ISignData[] content)
         {
-            var playlist = (Playlist)XmlSerializerHelper.Deserialize(Xml(File.ReadAllText(TestPlayer.Content("playlists", "Videos"))), typeof(Playlist));
+            var playlist = (Playlist)XmlSerializerHelper.Deserialize(TestSupport.Xml(File.ReadAllText(TestPlayer.Content("playlists", "Videos"))), typeof(Playlist));
             form.PlaySignageData(manifest, content.Concat(new ISignData[] { playlist }).ToList(), new BoolHolder(false));
         }
 
@@ -101,7 +80,7 @@ namespace ZalraFen.Tests
                 Application.DoEvents();
                 Bundles.Update();
                 Renderer.GetType().GetMethod("DrawFrame").Invoke(Renderer, new object[] { Bundles.SignTime });
-                return Field<Sign>(Renderer, "currentSign") == sign;
+                return TestSupport.Field<Sign>(Renderer, "currentSign") == sign;
             }, timeoutMs, "the sign " + sign.ProjectName);
             return watch.ElapsedMilliseconds;
         }
@@ -151,7 +130,7 @@ namespace ZalraFen.Tests
             Bundles.Update();
             Renderer.GetType().GetMethod("DrawFrame").Invoke(Renderer, new object[] { Bundles.SignTime });
 
-            var frame = (Bitmap)Field<object>(Renderer, "swapChain").GetType().GetProperty("BackBuffer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Field<object>(Renderer, "swapChain"));
+            var frame = (Bitmap)TestSupport.Field<object>(Renderer, "swapChain").GetType().GetProperty("BackBuffer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(TestSupport.Field<object>(Renderer, "swapChain"));
             var scale = Math.Min(frame.Width / 1920f, frame.Height / 1080f);
             Func<int, int, Color> at = (x, y) => frame.GetPixel((int)((frame.Width - 1920 * scale) / 2 + x * scale), (int)((frame.Height - 1080 * scale) / 2 + y * scale));
 
@@ -210,7 +189,7 @@ namespace ZalraFen.Tests
             var sign = LoadSign("Welcome.xml", "Welcome", events);
             Play(LoadManifest("signid='1' sign='Welcome'"), sign);
             DrawUntil(sign);
-            var engine = Field<IPlayEngine>(form, "playEngine");
+            var engine = TestSupport.Field<IPlayEngine>(form, "playEngine");
 
             TestSupport.WaitUntil(() => { Bundles.Update(); return Bundles.SignTime > 5000; }, 3000, "the timed jump to frame 150");
             Assert.False(engine.IsSignPaused);
@@ -255,7 +234,7 @@ namespace ZalraFen.Tests
 
                 var config = player.Configuration;
                 var saved = Tuple.Create(config.SynchronizationMethod, config.SynchronizedPlayback);
-                config.SaveConfigSettings((Device)XmlSerializerHelper.Deserialize(Xml(
+                config.SaveConfigSettings((Device)XmlSerializerHelper.Deserialize(TestSupport.Xml(
                     "<device><config device_id='7' download_interval='60' zone_id='1' time_sync='127.0.0.1' synchronisation_method='Ntp' /></device>"), typeof(Device)));
                 try
                 {

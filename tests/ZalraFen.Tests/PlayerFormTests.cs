@@ -19,18 +19,9 @@ namespace ZalraFen.Tests
     {
         private readonly ZalrafenStateManager player = TestPlayer.Instance;
 
-        /// <summary>Hides the forms shown here, so that they take no keys meant for a player the next tests run.</summary>
         public void Dispose()
         {
-            foreach (var form in Application.OpenForms.Cast<Form>().ToList())
-            {
-                form.Hide();
-            }
-        }
-
-        private static T Field<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+            TestPlayer.HideForms();
         }
 
         private static string CachedFile(string path)
@@ -67,13 +58,13 @@ namespace ZalraFen.Tests
             var sign = CachedFile(settings.PrimaryReferenceFilesFolder + "4/Welcome.xml");
             var image = CachedFile(settings.SecondaryFilesFolder + "logo1/logo.png");
 
-            Field<Button>(engineering, "clearData").PerformClick();
+            TestSupport.Field<Button>(engineering, "clearData").PerformClick();
             Assert.Null(player.Configuration.Manifest);
             Assert.Equal(0, player.Configuration.ManifestVersion);
             Assert.False(File.Exists(manifest) || File.Exists(sign) || File.Exists(image));
             Assert.True(File.Exists(config));
 
-            Field<Button>(engineering, "done").PerformClick();
+            TestSupport.Field<Button>(engineering, "done").PerformClick();
             Assert.Equal(ZalrafenState.Signage, ZalrafenStateManager.CurrentState);
 
             // what Unregister clears before it restarts the player
@@ -89,8 +80,8 @@ namespace ZalraFen.Tests
             using (var editor = new EditLocalSettings(player))
             {
                 editor.Show();
-                Field<TextBox>(editor, "signServerText").Text = "bad name";
-                Field<Button>(editor, "saveSetting").PerformClick();
+                TestSupport.Field<TextBox>(editor, "signServerText").Text = "bad name";
+                TestSupport.Field<Button>(editor, "saveSetting").PerformClick();
             }
 
             Assert.Equal("localhost:1", player.GetLocalOptions.GetServerName());

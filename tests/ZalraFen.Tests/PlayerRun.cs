@@ -100,13 +100,13 @@ namespace ZalraFen.Tests
             if (withManifest)
             {
                 File.Copy(TestPlayer.Content("manifest.xml"), Data("manifest.xml"));
-                Copy(TestPlayer.Content("signs", "Welcome.xml"), Data("Reference", "1", "Welcome.xml"));
-                Copy(TestPlayer.Content("signs", "Offers.xml"), Data("Reference", "1", "Offers.xml"));
-                Copy(TestPlayer.Content("sequences", "Morning"), Data("Reference", "morning1", "Morning"));
-                Copy(TestPlayer.Content("playlists", "Videos"), Data("Reference", "1", "Videos"));
-                Copy(TestPlayer.Content("images", "logo.png"), Data("Media", "logo1", "logo.png"));
-                Copy(TestPlayer.Content("videos", "clip.mp4"), Data("Media", "clip1", "clip.mp4"));
-                Copy(TestPlayer.Content("slices", "clip.mp4.xml"), Data("Media", "clip1", "clip.mp4.slice.xml"));
+                TestSupport.CopyFile(TestPlayer.Content("signs", "Welcome.xml"), Data("Reference", "1", "Welcome.xml"));
+                TestSupport.CopyFile(TestPlayer.Content("signs", "Offers.xml"), Data("Reference", "1", "Offers.xml"));
+                TestSupport.CopyFile(TestPlayer.Content("sequences", "Morning"), Data("Reference", "morning1", "Morning"));
+                TestSupport.CopyFile(TestPlayer.Content("playlists", "Videos"), Data("Reference", "1", "Videos"));
+                TestSupport.CopyFile(TestPlayer.Content("images", "logo.png"), Data("Media", "logo1", "logo.png"));
+                TestSupport.CopyFile(TestPlayer.Content("videos", "clip.mp4"), Data("Media", "clip1", "clip.mp4"));
+                TestSupport.CopyFile(TestPlayer.Content("slices", "clip.mp4.xml"), Data("Media", "clip1", "clip.mp4.slice.xml"));
             }
 
             return this;
@@ -180,12 +180,6 @@ namespace ZalraFen.Tests
                 process.Kill();
                 process.WaitForExit();
             }
-        }
-
-        private static void Copy(string source, string target)
-        {
-            Directory.CreateDirectory(Path.GetDirectoryName(target));
-            File.Copy(source, target, true);
         }
     }
 

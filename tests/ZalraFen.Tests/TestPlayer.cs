@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using ZalraFen.Library;
 
 namespace ZalraFen.Tests
@@ -24,6 +25,15 @@ namespace ZalraFen.Tests
                     ZalrafenStateManager.SetUnitTestMocks(new Settings(), Options);
                     return ZalrafenStateManager.Instance;
                 }
+            }
+        }
+
+        /// <summary>Hides the forms the tests showed, so that they take no keys meant for a player the next tests run.</summary>
+        public static void HideForms()
+        {
+            foreach (var form in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().ToList())
+            {
+                form.Hide();
             }
         }
 

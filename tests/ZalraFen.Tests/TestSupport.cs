@@ -1,12 +1,33 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
+using System.Xml;
 
 namespace ZalraFen.Tests
 {
     /// <summary>Runs the project's programs as their users do: a process under Mono, in a folder of the test's own.</summary>
     internal static class TestSupport
     {
+        public static XmlDocument Xml(string text)
+        {
+            var document = new XmlDocument();
+            document.LoadXml(text);
+            return document;
+        }
+
+        /// <summary>A private field of one of the program's objects, as the program joins them.</summary>
+        public static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
+        public static void CopyFile(string source, string target)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(target));
+            File.Copy(source, target, true);
+        }
+
         public static string Repo(params string[] parts)
         {
             return Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", Path.Combine(parts)));
