@@ -180,6 +180,28 @@ namespace ZalraFen.Tests
         }
 
         [Fact]
+        public void EngineeringExitEndsThePlayerBesideASystemTray()
+        {
+            PlayerRun.EnsureWindowManager();
+            using (var tray = Process.Start(new ProcessStartInfo("trayer", "--edge bottom --align right") { UseShellExecute = false }))
+            using (var player = new PlayerRun("localhost:1").Registered(true).Start())
+            {
+                try
+                {
+                    player.WaitForLog("Starting sign Welcome.");
+                    player.Wait(() => player.Log.Contains("Engineering mode started.") || !player.PressWhileRunning("ZalraFen Player", "E"), 30000, "the engineering form");
+                    PlayerRun.Xdotool("search --sync --onlyvisible --name ^Exit$ mousemove --window %1 5 5 click 1");
+                    player.Wait(() => player.HasExited, 10000, "the player to end");
+                    Assert.Equal(0, player.ExitCode);
+                }
+                finally
+                {
+                    tray.Kill();
+                }
+            }
+        }
+
+        [Fact]
         public void AnUnreachableServerIsLoggedAndThePlayerGoesOn()
         {
             using (var player = new PlayerRun("localhost:1").Registered(false).Start())

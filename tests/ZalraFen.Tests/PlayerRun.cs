@@ -84,6 +84,8 @@ namespace ZalraFen.Tests
 
         public bool HasExited { get { return process.HasExited; } }
 
+        public int ExitCode { get { return process.ExitCode; } }
+
         public string Data(params string[] parts)
         {
             return Path.Combine(Folder, "Data", Path.Combine(parts));

@@ -23,6 +23,7 @@ namespace ZalraFen.Library.UtilityHelpers
 
             exiting = true;
             Application.Exit();
+            ZalrafenStateManager.CheckDispose();
             Environment.Exit(0);
         }
 
