@@ -72,6 +72,10 @@ namespace ZalraFen.Tests
                 player.WaitForLog("Signage started.");
                 Assert.Equal("1", Config(player, "zone_id"));
                 Assert.NotEqual("0", Config(player, "device_id"));
+
+                // the engineering form, built before the registration, shows the device as it is now
+                player.Wait(() => player.Log.Contains("Engineering mode started.") || !player.PressWhileRunning("ZalraFen Player", "E"), 30000, "the engineering form");
+                player.Wait(() => PlayerRun.Shows(Config(player, "device_name")) && PlayerRun.Shows("Lobby / Entrance"), 10000, "the device's name, site and zone");
             }
         }
 

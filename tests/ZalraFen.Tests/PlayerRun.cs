@@ -159,6 +159,12 @@ namespace ZalraFen.Tests
             return !process.HasExited;
         }
 
+        /// <summary>Whether a window or control shown on the display bears this text (Mono names a control's window after its text).</summary>
+        public static bool Shows(string text)
+        {
+            return Xdotool("search --onlyvisible --name \"^" + text + "$\"") != string.Empty;
+        }
+
         /// <summary>Sends keys or mouse actions to the display, as a user would (xdotool).</summary>
         public static string Xdotool(string arguments)
         {

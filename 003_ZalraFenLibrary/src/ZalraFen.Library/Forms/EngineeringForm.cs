@@ -56,6 +56,7 @@ namespace ZalraFen.Library.Forms
         protected override void OnActivated(EventArgs e)
         {
             base.OnActivated(e);
+            this.InitializeControls();
             if (this.stateManager.ShowErrorMarker)
             {
                 string recentErrorMessage = this.stateManager.Logger.ErrorMessages.LastOrDefault();
