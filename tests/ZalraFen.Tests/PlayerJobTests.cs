@@ -55,7 +55,7 @@ namespace ZalraFen.Tests
             using (var player = new PlayerRun("localhost:1").Registered(false).Start())
             {
                 player.WaitForLog("Signage started.");
-                player.Wait(() => player.Log.Contains("Engineering mode started.") || !player.PressWhileRunning("ZalraFen Player", "E"), 30000, "the engineering form");
+                player.OpenEngineeringForm();
                 Assert.Contains("Engineering mode started.", player.Log);
                 PlayerRun.Xdotool("sleep 1 key Return sleep 1 key shift+Tab Up shift+Tab shift+Tab shift+Tab shift+Tab space");
                 var options = Path.Combine(player.Folder, "LocalOptions.xml");
@@ -74,7 +74,7 @@ namespace ZalraFen.Tests
                 Assert.NotEqual("0", Config(player, "device_id"));
 
                 // the engineering form, built before the registration, shows the device as it is now
-                player.Wait(() => player.Log.Contains("Engineering mode started.") || !player.PressWhileRunning("ZalraFen Player", "E"), 30000, "the engineering form");
+                player.OpenEngineeringForm();
                 player.Wait(() => PlayerRun.Shows(Config(player, "device_name")) && PlayerRun.Shows("Lobby / Entrance"), 10000, "the device's name, site and zone");
             }
         }
@@ -193,7 +193,7 @@ namespace ZalraFen.Tests
                 try
                 {
                     player.WaitForLog("Starting sign Welcome.");
-                    player.Wait(() => player.Log.Contains("Engineering mode started.") || !player.PressWhileRunning("ZalraFen Player", "E"), 30000, "the engineering form");
+                    player.OpenEngineeringForm();
                     PlayerRun.Xdotool("search --sync --onlyvisible --name ^Exit$ mousemove --window %1 5 5 click 1");
                     player.Wait(() => player.HasExited, 10000, "the player to end");
                     Assert.Equal(0, player.ExitCode);

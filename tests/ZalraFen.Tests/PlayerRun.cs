@@ -159,6 +159,12 @@ namespace ZalraFen.Tests
             return !process.HasExited;
         }
 
+        /// <summary>Presses E on the sign until the player logs that its engineering form is shown.</summary>
+        public void OpenEngineeringForm()
+        {
+            Wait(() => Log.Contains("Engineering mode started.") || !PressWhileRunning("ZalraFen Player", "E"), 30000, "the engineering form");
+        }
+
         /// <summary>Whether a window or control shown on the display bears this text (Mono names a control's window after its text).</summary>
         public static bool Shows(string text)
         {
