@@ -67,14 +67,30 @@ namespace ZalraFen.Tests
             return script;
         }
 
+        /// <summary>
+        /// Waits for a condition; a file it reads that the player is still writing (saved in place) counts as not yet.
+        /// </summary>
         public static void WaitUntil(Func<bool> condition, int timeoutMs, string what)
         {
             var watch = Stopwatch.StartNew();
-            while (!condition())
+            Exception unread = null;
+            while (true)
             {
+                try
+                {
+                    if (condition())
+                    {
+                        return;
+                    }
+                }
+                catch (Exception e) when (e is IOException || e is XmlException)
+                {
+                    unread = e;
+                }
+
                 if (watch.ElapsedMilliseconds > timeoutMs)
                 {
-                    throw new TimeoutException("Waited in vain for " + what);
+                    throw new TimeoutException("Waited in vain for " + what, unread);
                 }
 
                 System.Threading.Thread.Sleep(200);
