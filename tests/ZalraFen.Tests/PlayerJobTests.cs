@@ -188,7 +188,7 @@ namespace ZalraFen.Tests
         {
             PlayerRun.EnsureWindowManager();
             using (var tray = Process.Start(new ProcessStartInfo("trayer", "--edge bottom --align right") { UseShellExecute = false }))
-            using (var player = new PlayerRun("localhost:1").Registered(true).Start())
+            using (var player = new PlayerRun("localhost:1", "full-screen").Registered(true).Start())
             {
                 try
                 {

@@ -165,7 +165,8 @@ namespace ZalraFen.Library.Forms
         /// </summary>	
         public void ScreenChange()
         {
-            if (this.signRenderer != null)
+            // a hidden form keeps its renderer until it is shown again, as the renderer's initialisation would show it
+            if (this.signRenderer != null && this.Visible)
             {
                 this.signRenderer.ScreenChange(this);
             }
