@@ -1,5 +1,5 @@
 // Stand-in for SlimDX.DXGI: a swap chain whose back buffer is a System.Drawing bitmap the size of its window,
-// copied into that window on Present.
+// copied into that window on Present, stretched to the window's size as DXGI does when the window was resized since.
 using System;
 using System.Drawing;
 using System.Windows.Forms;
@@ -110,7 +110,7 @@ namespace SlimDX.DXGI
             }
             using (var graphics = window.CreateGraphics())
             {
-                graphics.DrawImageUnscaled(BackBuffer, 0, 0);
+                graphics.DrawImage(BackBuffer, window.ClientRectangle);
             }
         }
 
