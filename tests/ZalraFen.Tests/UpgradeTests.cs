@@ -74,7 +74,7 @@ namespace ZalraFen.Tests
         }
 
         [Fact]
-        public void BootstrapReportsAFailedDownload()
+        public void BootstrapReportsAFailedDownloadOrCopy()
         {
             using (var server = new ServerRun())
             {
@@ -84,6 +84,28 @@ namespace ZalraFen.Tests
 
                 Assert.Equal(-502 & 0xFF, code);
                 Assert.Contains("result code = 'ErrorDownloadingZipFile'", BootstrapLog(upgrader));
+
+                // a plain http address is refused
+                code = TestSupport.RunMono(Path.Combine(upgrader, "ZalraFen.Bootstrap.exe"),
+                    string.Format("win9.9.9 7 0 http://{0}/api/device /tmp/none/FakePlayer.exe", server.Name));
+                Assert.Equal(-501 & 0xFF, code);
+
+                // a file that cannot be written (its disk is full) fails the upgrade
+                var app = TestSupport.NewFolder();
+                Process.Start("ln", "-s /dev/full \"" + Path.Combine(app, "upgraded.txt") + "\"").WaitForExit();
+                Directory.CreateDirectory(Path.Combine(server.Content, "upgrades"));
+                using (var zip = ZipFile.Open(Path.Combine(server.Content, "upgrades", "WindowsPlayer_win2.7.7.zip"), ZipArchiveMode.Create))
+                {
+                    using (var writer = new StreamWriter(zip.CreateEntry("upgraded.txt").Open()))
+                    {
+                        writer.Write("new");
+                    }
+                }
+
+                code = TestSupport.RunMono(Path.Combine(upgrader, "ZalraFen.Bootstrap.exe"),
+                    string.Format("win2.7.7 7 0 https://{0}/api/device \"{1}\"", server.Name, Path.Combine(app, "FullPlayer.exe")));
+                Assert.Equal(-507 & 0xFF, code);
+                Assert.DoesNotContain("RestartApplication call successful", BootstrapLog(upgrader));
             }
         }
 

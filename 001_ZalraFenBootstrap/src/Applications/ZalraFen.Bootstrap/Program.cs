@@ -28,7 +28,7 @@ namespace ZalraFen.Bootstrap
                 // desiredVersion ie "Win_1.2.2"
                 // deviceId ie "<device-id>"
                 // deviceKey ie "<device-key>"
-                // baseUrl ie "http://www.example.com/ChangeServerVersion.html"
+                // baseUrl ie "https://www.example.com/ChangeServerVersion.html"
                 // pathToExeFile
 
                 var desiredVersion = args[0];

@@ -13,7 +13,7 @@ namespace ZalraFen.Bootstrap
         DownloadedZipFileNotFound = -500,
 
         /// <summary>
-        /// Base url passed in to the bootstrap app cannot be converted to a Uri
+        /// Base url passed in to the bootstrap app cannot be converted to an https Uri
         /// </summary>
         IncorrectBaseDownloadUrl = -501,
 

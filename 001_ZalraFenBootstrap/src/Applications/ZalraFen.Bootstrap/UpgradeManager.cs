@@ -104,7 +104,7 @@ namespace ZalraFen.Bootstrap
 
             Uri finalUri = null;
 
-            if (!Uri.TryCreate(downloadUrl.ToString(), UriKind.Absolute, out finalUri))
+            if (!Uri.TryCreate(downloadUrl.ToString(), UriKind.Absolute, out finalUri) || finalUri.Scheme != Uri.UriSchemeHttps)
             {
                 return ReturnCode.IncorrectBaseDownloadUrl;
             }
@@ -301,6 +301,7 @@ namespace ZalraFen.Bootstrap
                 {
                     var message = string.Format(CultureInfo.InvariantCulture, "IO Exception trying to copy file '{0}'", fi.Name);
                     Logger.Warn(message, ex);
+                    throw;
                 }
             }
 
