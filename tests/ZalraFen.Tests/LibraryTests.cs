@@ -205,6 +205,9 @@ namespace ZalraFen.Tests
             Assert.IsType<LinearTransition>(AnimationCalculationFactory.Create("linear"));
             Assert.IsType<LinearTransition>(AnimationCalculationFactory.Create("wobble"));
             Assert.Equal(75f, AnimationCalculationFactory.Create("easeOutQuad").Calculate(500, 0, 100, 1000));
+            Assert.Equal(6.25f, AnimationCalculationFactory.Create("easeInOutCubic").Calculate(250, 0, 100, 1000), 3);
+            Assert.Equal(93.75f, AnimationCalculationFactory.Create("easeInOutCubic").Calculate(750, 0, 100, 1000), 3);
+            Assert.Equal(3f, AnimationCalculationFactory.Create("easeInOutBounce").Calculate(100, 0, 100, 1000), 1);
         }
 
         [Fact]

@@ -198,8 +198,18 @@ namespace ZalraFen.Tests
             var scale = Math.Min(size.Width / 1920f, size.Height / 1080f);
             var x = (int)((size.Width - 1920 * scale) / 2 + 240 * scale);
             var y = (int)((size.Height - 1080 * scale) / 2 + 240 * scale);
-            Renderer.GetType().GetMethod("TouchDown").Invoke(Renderer, new object[] { x, y, Bundles.SignTime });
-            Renderer.GetType().GetMethod("TouchUp").Invoke(Renderer, new object[] { x, y, Bundles.SignTime });
+
+            // a mouse click a minute after a touch at the same place is no duplicate of it
+            var lastTouch = Activator.CreateInstance(typeof(TouchRenderForm).GetNestedType("TouchDetails", BindingFlags.NonPublic));
+            lastTouch.GetType().GetProperty("LocationX").SetValue(lastTouch, x);
+            lastTouch.GetType().GetProperty("LocationY").SetValue(lastTouch, y);
+            lastTouch.GetType().GetProperty("UtcTouchTime").SetValue(lastTouch, DateTime.UtcNow.AddMinutes(-1));
+            typeof(TouchRenderForm).GetField("lastTouchDetails", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, lastTouch);
+            foreach (var handler in new[] { "FormMouseDown", "FormMouseUp" })
+            {
+                typeof(TouchRenderForm).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { form, new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
+            }
+
             Assert.True(engine.IsSignPaused);
         }
 
@@ -241,6 +251,11 @@ namespace ZalraFen.Tests
                     using (var time = new TimeManager())
                     {
                         Assert.InRange((time.DateTimeNow - DateTime.Now).TotalMilliseconds, 4500, 5500);
+
+                        // the next synchronization keeps a restarted clock's offset
+                        time.RestartClock();
+                        typeof(TimeManager).GetMethod("SynchronizeTime", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(time, null);
+                        Assert.InRange(time.Time, 0, 1000);
                     }
                 }
                 finally

@@ -9,7 +9,7 @@ namespace ZalraFen.Library.SignDisplay
         {
             if (relativeTime < duration / 2)
             {
-                return (BounceEaseOutTransition.CalculateEaseOutBounce(relativeTime * 2, 0, change, duration) * 0.5f + startValue);
+                return ((change - BounceEaseOutTransition.CalculateEaseOutBounce(duration - relativeTime * 2, 0, change, duration)) * 0.5f + startValue);
             }
             else
             {

@@ -8,15 +8,15 @@ namespace ZalraFen.Library.SignDisplay
         public float Calculate(float relativeTime, float startValue, float change, float duration)
         {
             float t = relativeTime / (duration / 2);
-            float tMinusTwo = t - 1;
+            float tMinusTwo = t - 2;
             float result = 0;
             if (t < 1)
             {
-                result = change / 2 * t * t + startValue;
+                result = change / 2 * t * t * t + startValue;
             }
             else
             {
-                result = -change / 2 * ((tMinusTwo) * (tMinusTwo - 2) - 1) + startValue;
+                result = change / 2 * ((tMinusTwo) * tMinusTwo * tMinusTwo + 2) + startValue;
             }
             return result;
         }

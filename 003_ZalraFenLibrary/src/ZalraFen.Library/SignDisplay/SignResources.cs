@@ -202,35 +202,38 @@ namespace ZalraFen.Library.SignDisplay
 
                 webResources.LoadResources(sign);
 
-                foreach (var imageNode in sign.Images)
+                lock (syncLock)
                 {
-                    try
+                    foreach (var imageNode in sign.Images)
                     {
-                        if (!bitmapBrushes.ContainsKey(imageNode.ImageChecksum))
+                        try
                         {
-                            string imageFilePath = NetworkManager.GetSecondaryFilePath(imageNode.ImagePath, imageNode.ImageChecksum) + imageNode.ImageName;
-                            Bitmap drawingBitmap = null;
-                            if (!preLoadedImages.TryGetValue(imageNode.ImageChecksum, out drawingBitmap))
+                            if (!bitmapBrushes.ContainsKey(imageNode.ImageChecksum))
                             {
-                                drawingBitmap = Image.FromFile(imageFilePath) as Bitmap;
+                                string imageFilePath = NetworkManager.GetSecondaryFilePath(imageNode.ImagePath, imageNode.ImageChecksum) + imageNode.ImageName;
+                                Bitmap drawingBitmap = null;
+                                if (!preLoadedImages.TryGetValue(imageNode.ImageChecksum, out drawingBitmap))
+                                {
+                                    drawingBitmap = Image.FromFile(imageFilePath) as Bitmap;
+                                }
+                                SlimDX.Direct2D.Bitmap direct2DBitmap = LoadBitmap(renderTarget, drawingBitmap);
+                                drawingBitmap.Dispose();
+
+                                var imageBrush = new BitmapBrush(renderTarget, direct2DBitmap);
+                                direct2DBitmap.Dispose();
+
+                                bitmapBrushes[imageNode.ImageChecksum] = imageBrush;
                             }
-                            SlimDX.Direct2D.Bitmap direct2DBitmap = LoadBitmap(renderTarget, drawingBitmap);
-                            drawingBitmap.Dispose();
-
-                            var imageBrush = new BitmapBrush(renderTarget, direct2DBitmap);
-                            direct2DBitmap.Dispose();
-
-                            bitmapBrushes[imageNode.ImageChecksum] = imageBrush;
+                        }
+                        catch (Exception e)
+                        {
+                            string error = string.Format(CultureInfo.InvariantCulture, Resources.Resources.ImageLoadErrorFormat, imageNode.ImageName);
+                            ZalrafenStateManager.Instance.Logger.LogError(error, e);
                         }
                     }
-                    catch (Exception e)
-                    {
-                        string error = string.Format(CultureInfo.InvariantCulture, Resources.Resources.ImageLoadErrorFormat, imageNode.ImageName);
-                        ZalrafenStateManager.Instance.Logger.LogError(error, e);
-                    }
-                }
 
-                ClearPreLoadedImages();
+                    ClearPreLoadedImages();
+                }
             }
         }
 
@@ -474,7 +477,6 @@ namespace ZalraFen.Library.SignDisplay
         {
             lineSpacing = (lineMetrics.Height / defaultLineHeight) * providedLineHeight;
             baseLine = lineSpacing / (lineMetrics.Height / lineMetrics.Baseline);
-            baseLine = baseLine * displayScaleFactor;
         }
         #endregion privates
     }

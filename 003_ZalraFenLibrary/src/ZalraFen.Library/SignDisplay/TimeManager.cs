@@ -137,7 +137,7 @@ namespace ZalraFen.Library.SignDisplay
             }
 
             long ntpCorrection = synchronizationAgent.CorrectionInMilliseconds;
-            correctionMS = ntpCorrection;
+            correctionMS += ntpCorrection - synchCorrectionMs;
             synchCorrectionMs = ntpCorrection;
         }
     }

@@ -31,6 +31,7 @@ namespace ZalraFen.Library.TransitionModes
             {
                 form.StartRegistration();
                 registrationProcessThread = new Thread(ConnectingToCloud);
+                registrationProcessThread.IsBackground = true;
                 registrationProcessThread.Start();
             }
         }

@@ -21,8 +21,8 @@ namespace ZalraFen.Library.SignDisplay
 
         /// <summary>
         /// Gets or sets the Video's Duration (in milliseconds).  This is
-        /// the length of the Video including any preDelay time for the Video.  Normal
-        /// playback time is this value minus the preDelay.
+        /// the length of the Video without its preDelay time; DurationWithPreDelay
+        /// adds the preDelay.
         /// </summary>
         public long Duration { get; set; }
 
@@ -48,8 +48,8 @@ namespace ZalraFen.Library.SignDisplay
         /// <summary>
         /// Gets or sets the preDelay for the Video (milliseconds).  A video with a predelay
         /// shows an image for the preDelay time while the transition occurs, and then 
-        /// starts playback.  Note that preDelay is included in the Video's Duration, so this
-        /// is a subset.
+        /// starts playback.  Note that preDelay is not included in the Video's Duration; it
+        /// comes before it.
         /// </summary>
         public long PreDelay { get; set; }
 

@@ -24,6 +24,7 @@ namespace ZalraFen.Library.Forms
         private const int TOUCHINPUTMASKF_TIMEFROMSYSTEM = 0x0001;  // the dwTime field contains a system generated value
         private const int TOUCHINPUTMASKF_EXTRAINFO = 0x0002;       // the dwExtraInfo field is valid
         private const int TOUCHINPUTMASKF_CONTACTAREA = 0x0004;     // the cxContact and cyContact fields are valid
+        private const int DuplicateEventMilliseconds = 500;         // the mouse events promoted from a touch follow it at once
 
         private int touchInputSize;
         private IEventLogger eventLogger = ZalrafenStateManager.Instance.Logger;
@@ -114,7 +115,9 @@ namespace ZalraFen.Library.Forms
                 bool X_Within_Tolerance = Math.Abs(X - this.lastTouchDetails.LocationX) <= epsilonTolerance;
                 bool Y_Within_Tolerance = Math.Abs(Y - this.lastTouchDetails.LocationY) <= epsilonTolerance;
 
-                duplicateEvent = X_Within_Tolerance && Y_Within_Tolerance;
+                bool Time_Within_Tolerance = (DateTime.UtcNow - this.lastTouchDetails.UtcTouchTime).TotalMilliseconds <= DuplicateEventMilliseconds;
+
+                duplicateEvent = X_Within_Tolerance && Y_Within_Tolerance && Time_Within_Tolerance;
             }
 
             return duplicateEvent;
