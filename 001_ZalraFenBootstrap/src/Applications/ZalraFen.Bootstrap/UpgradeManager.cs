@@ -1,5 +1,3 @@
-using System.Reflection;
-
 namespace ZalraFen.Bootstrap
 {
     using System;
@@ -9,6 +7,7 @@ namespace ZalraFen.Bootstrap
     using System.IO.Compression;
     using System.Linq;
     using System.Net;
+    using System.Reflection;
     using System.Text;
     using System.Threading;
     using System.Web;
@@ -246,7 +245,7 @@ namespace ZalraFen.Bootstrap
         private ReturnCode RestartApplication()
         {
             var startInfo = new ProcessStartInfo(Path.Combine(this.applicationFolder, this.playerExeName));
-            var process = Process.Start(startInfo);
+            Process.Start(startInfo);
 
             Logger.Info("RestartApplication call successful");
             return ReturnCode.Success;
