@@ -23,11 +23,11 @@ namespace ZalraFen.Launcher {
 			
 			if (!File.Exists(launchMe)) {
 				string configLoc = Application.StartupPath + "\\ZalraFen.scr.config";
-				string mess = "ERROR: Could not find the ZalraFen player expected here\n(" + launchMe + ").\n\n";
-				mess += "Try setting the 'ZalraFenPlayerLocation' in this file\n(";
-				mess += configLoc + ").";
-				MessageBox.Show(mess, "ZalraFen Screensaver", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
-				MessageBox.Show(mess);
+				string message = "ERROR: Could not find the ZalraFen player expected here\n(" + launchMe + ").\n\n";
+				message += "Try setting the 'ZalraFenPlayerLocation' in this file\n(";
+				message += configLoc + ").";
+				MessageBox.Show(message, "ZalraFen Screensaver", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
+				MessageBox.Show(message);
 				return 1;
 			}
 			
