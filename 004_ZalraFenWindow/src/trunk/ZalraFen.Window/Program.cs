@@ -7,7 +7,6 @@ using ZalraFen.Library.Resources;
 using ZalraFen.Library.UtilityHelpers;
 using log4net;
 using System.Reflection;
-using ContextMenu=ZalraFen.Library.ContextMenu;
 
 [assembly: log4net.Config.XmlConfigurator]
 
@@ -43,7 +42,7 @@ namespace ZalraFen.Win
 
                     if (startHandler.GetShouldProceed())
                     {
-                        var ssm = ZalrafenStateManager.Instance;
+                        var stateManager = ZalrafenStateManager.Instance;
 
                         var interactionMode = InteractionMode.Documentary;
                         var windowMode = WindowMode.Panel;
@@ -54,19 +53,19 @@ namespace ZalraFen.Win
                         }
                         else
                         {
-                            if (ssm.GetLocalOptions.StartMode == StartMode.PromptOnStart)
+                            if (stateManager.GetLocalOptions.StartMode == StartMode.PromptOnStart)
                             {
                                 AskForStartMode();
                             }
                             
-                            if (ssm.GetLocalOptions.StartMode == StartMode.RunAsWindow)
+                            if (stateManager.GetLocalOptions.StartMode == StartMode.RunAsWindow)
                             {
                                 windowMode = WindowMode.ResizableWindow;
                             }
                         }
 
-                        ssm.CurrentInteractionMode = interactionMode;
-                        ssm.CurrentWindowMode = windowMode;
+                        stateManager.CurrentInteractionMode = interactionMode;
+                        stateManager.CurrentWindowMode = windowMode;
 
                         var program = new Program()
                         {
@@ -77,13 +76,13 @@ namespace ZalraFen.Win
 
                         Application.DoEvents();
 
-                        if (ssm.Configuration.DeviceId > 0 && ssm.Configuration.ZoneId > 0)
+                        if (stateManager.Configuration.DeviceId > 0 && stateManager.Configuration.ZoneId > 0)
                         {
-                            ssm.Transition(ZalrafenState.Initialized);
+                            stateManager.Transition(ZalrafenState.Initialized);
                         }
                         else
                         {
-                            ssm.Transition(ZalrafenState.NeedSetup);
+                            stateManager.Transition(ZalrafenState.NeedSetup);
                         }
 
                         program.MainForm = ZalrafenStateManager.Instance.CurrentForm;
@@ -124,8 +123,7 @@ namespace ZalraFen.Win
                 startMode = StartMode.RunAsWindow;
             }
 
-            var o = ZalrafenStateManager.Instance.GetLocalOptions;
-            o.StartMode = startMode;
+            ZalrafenStateManager.Instance.GetLocalOptions.StartMode = startMode;
             ZalrafenStateManager.Instance.WriteLocalOptionsToFile();
         }
     }
