@@ -132,11 +132,11 @@ namespace ZalraFen.Tests
             var config = Registered();
             var server = "https://localhost:1/api/device?";
             Assert.Equal(server + "action=config&device_id=0&device_key=0",
-                Request.CreatesConfigRetrievalRequest(new PlayerConfigSettings(player.ApplicationConfiguration)));
-            Assert.StartsWith(server + "action=config&device_id=7&device_key=0&config_version=1&", Request.CreatesConfigRetrievalRequest(config));
-            Assert.Contains("&content_ver=5&", Request.CreatesConfigRetrievalRequest(config));
-            Assert.Equal(server + "device_id=7&device_key=0&action=manifest&zoneid=1&version=5", Request.CreatesManifestDownloadRequest(config, false));
-            Assert.EndsWith("&version=0", Request.CreatesManifestDownloadRequest(config, true));
+                Request.CreateConfigRetrievalRequest(new PlayerConfigSettings(player.ApplicationConfiguration)));
+            Assert.StartsWith(server + "action=config&device_id=7&device_key=0&config_version=1&", Request.CreateConfigRetrievalRequest(config));
+            Assert.Contains("&content_ver=5&", Request.CreateConfigRetrievalRequest(config));
+            Assert.Equal(server + "device_id=7&device_key=0&action=manifest&zoneid=1&version=5", Request.CreateManifestDownloadRequest(config, false));
+            Assert.EndsWith("&version=0", Request.CreateManifestDownloadRequest(config, true));
             Assert.Equal(server + "device_id=7&device_key=0&action=file&type=image&name=logo.png", Request.CreateFileDownloadRequest(config, "image", "logo.png"));
             Assert.Equal(server + "device_id=7&device_key=0&action=sliceinfo&type=slice&name=clip.mp4", Request.CreateFileDownloadRequest(config, "slice", "clip.mp4"));
         }

@@ -84,7 +84,7 @@ namespace ZalraFen.Tests
                 TestSupport.Field<Button>(editor, "saveSetting").PerformClick();
             }
 
-            Assert.Equal("localhost:1", player.GetLocalOptions.GetServerName());
+            Assert.Equal("localhost:1", player.LocalOptions.GetServerName());
             Assert.Contains(player.Logger.ErrorMessages, m => m.EndsWith("The server address 'bad name' is invalid."));
         }
     }

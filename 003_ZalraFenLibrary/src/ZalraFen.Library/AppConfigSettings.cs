@@ -138,7 +138,7 @@ namespace ZalraFen.Library
         /// <summary>
         /// The download Small Interval
         /// </summary>
-        private static int downloadSmallInterval;
+        private static int downloadIntervalSmall;
         #endregion
 
         #region Constructors and Destructors
@@ -310,9 +310,9 @@ namespace ZalraFen.Library
 
             // 23 small downlload interval
             if (!int.TryParse(Convert.ToString(ConfigurationManager.AppSettings["DownloadIntervalShort"], CultureInfo.InvariantCulture),
-                   out downloadSmallInterval))
+                   out downloadIntervalSmall))
             {
-                downloadSmallInterval = 5;
+                downloadIntervalSmall = 5;
                 LogError(Resources.Resources.ErrorAppConfigDownloadIntervalSmall);
             }
             #endregion
@@ -591,11 +591,11 @@ namespace ZalraFen.Library
         /// <summary>
         /// Gets the download small interval.
         /// </summary>
-        public static int DownloadSmallInterval
+        public static int DownloadIntervalSmall
         {
             get
             {
-                return downloadSmallInterval;
+                return downloadIntervalSmall;
             }
         }
         #endregion

@@ -257,7 +257,7 @@ namespace ZalraFen.Library
         {
             get
             {
-                return AppConfigSettings.DownloadSmallInterval;
+                return AppConfigSettings.DownloadIntervalSmall;
             }
         }
         #endregion

@@ -85,7 +85,7 @@ namespace ZalraFen.Library
         public IAppConfig ApplicationConfiguration
         { get { return appConfig; } }
 
-        public LocalOptions GetLocalOptions
+        public LocalOptions LocalOptions
         { get { return localOptions; } }
 
         public PlayerConfigSettings Configuration
@@ -212,7 +212,7 @@ namespace ZalraFen.Library
         /// <param name="screenName">represents the name of the screen</param>
         public void SetPreferredScreen(string screenName)
         {
-            GetLocalOptions.ScreenName = screenName;
+            LocalOptions.ScreenName = screenName;
             WriteLocalOptionsToFile();
         }
 
@@ -222,7 +222,7 @@ namespace ZalraFen.Library
         /// <param name="form">represents the form to be displayed</param>
         public void ShowOnPreferredScreen(Form form)
         {
-            string screenName = GetLocalOptions.ScreenName;
+            string screenName = LocalOptions.ScreenName;
             ShowOnScreen(form, screenName);
         }
 
@@ -401,12 +401,12 @@ namespace ZalraFen.Library
                 {
                     configuration.SaveConfigSettings(localConfigFile);
 
-                    // load maniest from cache
+                    // load manifest from cache
 
-                    BusinessObjects.Response maniestResponse = NetworkManager.GetLastDownloadedPrimaryFile(appConfig.PrimaryFilesFolder + Resources.Resources.ManifestFileName);
-                    if (maniestResponse.ResponseXml != null)
+                    BusinessObjects.Response manifestResponse = NetworkManager.GetLastDownloadedPrimaryFile(appConfig.PrimaryFilesFolder + Resources.Resources.ManifestFileName);
+                    if (manifestResponse.ResponseXml != null)
                     {
-                        Manifest localManifest = (Manifest)XmlSerializerHelper.Deserialize(maniestResponse.ResponseXml, typeof(Manifest));
+                        Manifest localManifest = (Manifest)XmlSerializerHelper.Deserialize(manifestResponse.ResponseXml, typeof(Manifest));
                         if (localManifest != null)
                         {
                             configuration.SetCurrentManifest(localManifest);

@@ -89,7 +89,7 @@ namespace ZalraFen.Library.BusinessObjects
         /// </summary>
         /// <param name="configuration">The configuration.</param>
         /// <returns>Gets the request query string.</returns>
-        public static string CreatesConfigRetrievalRequest(
+        public static string CreateConfigRetrievalRequest(
             PlayerConfigSettings configuration)
         {
             if (configuration == null)
@@ -146,7 +146,7 @@ namespace ZalraFen.Library.BusinessObjects
         /// <param name="configuration">The configuration.</param>
         /// <param name="forceNewManifest">if set to <c>true</c> [force new manifest].</param>
         /// <returns>Gets the request query string.</returns>
-        public static string CreatesManifestDownloadRequest(
+        public static string CreateManifestDownloadRequest(
             PlayerConfigSettings configuration, bool forceNewManifest)
         {
             if (configuration == null)

@@ -74,10 +74,10 @@ namespace ZalraFen.Library.EventLogging
 		/// <value>The error queue.</value>
 		private ConcurrentQueue<string> ErrorQueue{
 			get{
-				string failover = string.Empty;
+				string oldest = string.Empty;
 				if (errors.Count > Limit)
 				{
-					errors.TryDequeue(out failover);
+					errors.TryDequeue(out oldest);
 				}
 				return errors;
 			}
@@ -89,10 +89,10 @@ namespace ZalraFen.Library.EventLogging
 		/// <value>The queue of warning messages.</value>
 		private ConcurrentQueue<string> WarningQueue {
 			get{
-				string failover = string.Empty;
+				string oldest = string.Empty;
 				if (warnings.Count > Limit)
 				{
-					warnings.TryDequeue(out failover);
+					warnings.TryDequeue(out oldest);
 				}
 				return warnings;
 			}
@@ -104,10 +104,10 @@ namespace ZalraFen.Library.EventLogging
 		/// <value>The queue of information messages.</value>
 		private ConcurrentQueue<string> InfoMessagesQueue {
 			get{
-				string failover = string.Empty;
+				string oldest = string.Empty;
 				if (info.Count > Limit)
 				{
-					info.TryDequeue(out failover);
+					info.TryDequeue(out oldest);
 				}
 				return info;
 			}
@@ -119,10 +119,10 @@ namespace ZalraFen.Library.EventLogging
 		/// <value>The collection of diagnostics messages.</value>
 		private ConcurrentQueue<string> DiagnosticsCollection{
 			get{
-				string failover = string.Empty;
+				string oldest = string.Empty;
 				if (diagnostics.Count > Limit)
 				{
-					diagnostics.TryDequeue(out failover);
+					diagnostics.TryDequeue(out oldest);
 				}
 				return diagnostics;
 			}

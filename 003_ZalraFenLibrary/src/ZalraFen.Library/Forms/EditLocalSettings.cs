@@ -27,7 +27,7 @@ namespace ZalraFen.Library.Forms
         private Label startUpMode;
         private CheckBox syncPlaybackCheck;
         private CheckBox downloadPBCheck;
-        private CheckBox errorMarkCHeck;
+        private CheckBox errorMarkCheck;
         private CheckBox statOverlayCheck;
         private CheckBox diagOverlayCheck;
         private TextBox signServerText;
@@ -69,7 +69,7 @@ namespace ZalraFen.Library.Forms
         /// <param name="e">Event args.</param>
         private void SaveSettings(object sender, EventArgs e)
         {
-            LocalOptions options = this.stateManager.GetLocalOptions;
+            LocalOptions options = this.stateManager.LocalOptions;
 
             string newServerName = this.signServerText.Text.Trim();
             if (!string.IsNullOrEmpty(newServerName) && !newServerName.Equals(options.GetServerName(), StringComparison.OrdinalIgnoreCase))
@@ -106,7 +106,7 @@ namespace ZalraFen.Library.Forms
 
             this.stateManager.Configuration.SynchronizedPlayback = this.syncPlaybackCheck.Checked;
             this.stateManager.Configuration.DownloadProgressBar = this.downloadPBCheck.Checked;
-            this.stateManager.Configuration.ErrorMarker = this.errorMarkCHeck.Checked;
+            this.stateManager.Configuration.ErrorMarker = this.errorMarkCheck.Checked;
             this.stateManager.Configuration.StatisticsOverlay = this.statOverlayCheck.Checked;
             this.stateManager.Configuration.DiagnosticsOverlay = this.diagOverlayCheck.Checked;
             this.LogWarnings(Resources.Resources.InsertedConfigSettingWarning);
@@ -145,18 +145,18 @@ namespace ZalraFen.Library.Forms
         /// </summary>
         private void InitializeControls()
         {
-            this.signServerText.Text = this.stateManager.GetLocalOptions.GetServerName();
+            this.signServerText.Text = this.stateManager.LocalOptions.GetServerName();
             this.downloadIntervalText.Text = this.stateManager.Configuration.DownloadInterval.ToString(CultureInfo.InvariantCulture);            
             this.syncPlaybackCheck.Checked = this.stateManager.Configuration.SynchronizedPlayback;
             this.downloadPBCheck.Checked = this.stateManager.Configuration.DownloadProgressBar;
-            this.errorMarkCHeck.Checked = this.stateManager.Configuration.ErrorMarker;
+            this.errorMarkCheck.Checked = this.stateManager.Configuration.ErrorMarker;
             this.statOverlayCheck.Checked = this.stateManager.Configuration.StatisticsOverlay;
             this.diagOverlayCheck.Checked = this.stateManager.Configuration.DiagnosticsOverlay;
             this.startUpModeCombo.DropDownStyle = ComboBoxStyle.DropDownList;
             this.startUpModeCombo.Items.Add(StartModeLookup.FullScreenTitle);
             this.startUpModeCombo.Items.Add(StartModeLookup.WindowTitle);
             this.startUpModeCombo.Items.Add(StartModeLookup.AskUserTitle);
-            StartMode currentMode = this.stateManager.GetLocalOptions.StartMode;
+            StartMode currentMode = this.stateManager.LocalOptions.StartMode;
             string currentModeTitle = StartModeLookup.GetTitleForMode(currentMode);
             this.startUpModeCombo.SelectedIndex = this.startUpModeCombo.FindStringExact(currentModeTitle);
 
@@ -186,7 +186,7 @@ namespace ZalraFen.Library.Forms
             this.downloadPBCheck.Location = new System.Drawing.Point(rightColumn, nextY);
             nextY += itemHeight;
             this.errorMarker.Location = new System.Drawing.Point(leftColumn, nextY);
-            this.errorMarkCHeck.Location = new System.Drawing.Point(rightColumn, (nextY));
+            this.errorMarkCheck.Location = new System.Drawing.Point(rightColumn, (nextY));
             nextY += itemHeight;
             this.statOverlay.Location = new System.Drawing.Point(leftColumn, nextY);
             this.statOverlayCheck.Location = new System.Drawing.Point(rightColumn, nextY);
@@ -224,7 +224,7 @@ namespace ZalraFen.Library.Forms
             this.startUpMode = new Label();
             this.syncPlaybackCheck = new CheckBox();
             this.downloadPBCheck = new CheckBox();
-            this.errorMarkCHeck = new CheckBox();
+            this.errorMarkCheck = new CheckBox();
             this.statOverlayCheck = new CheckBox();
             this.diagOverlayCheck = new CheckBox();
             this.saveSetting = new Button();
@@ -326,15 +326,15 @@ namespace ZalraFen.Library.Forms
             this.downloadPBCheck.TabIndex = 9;
             this.downloadPBCheck.UseVisualStyleBackColor = true;
             // 
-            // errorMarkCHeck
+            // errorMarkCheck
             // 
-            this.errorMarkCHeck.AutoSize = true;
-            this.errorMarkCHeck.Location = new System.Drawing.Point(215, 180);
-            this.errorMarkCHeck.Margin = new Padding(4);
-            this.errorMarkCHeck.Name = "errorMarkCHeck";
-            this.errorMarkCHeck.Size = new System.Drawing.Size(18, 17);
-            this.errorMarkCHeck.TabIndex = 10;
-            this.errorMarkCHeck.UseVisualStyleBackColor = true;
+            this.errorMarkCheck.AutoSize = true;
+            this.errorMarkCheck.Location = new System.Drawing.Point(215, 180);
+            this.errorMarkCheck.Margin = new Padding(4);
+            this.errorMarkCheck.Name = "errorMarkCheck";
+            this.errorMarkCheck.Size = new System.Drawing.Size(18, 17);
+            this.errorMarkCheck.TabIndex = 10;
+            this.errorMarkCheck.UseVisualStyleBackColor = true;
             // 
             // statOverlayCheck
             // 
@@ -417,7 +417,7 @@ namespace ZalraFen.Library.Forms
             this.Controls.Add(this.saveSetting);
             this.Controls.Add(this.diagOverlayCheck);
             this.Controls.Add(this.statOverlayCheck);
-            this.Controls.Add(this.errorMarkCHeck);
+            this.Controls.Add(this.errorMarkCheck);
             this.Controls.Add(this.downloadPBCheck);
             this.Controls.Add(this.syncPlaybackCheck);
             this.Controls.Add(this.diagOverlay);

@@ -10,7 +10,7 @@ namespace ZalraFen.Library.SignDisplay
         public float Calculate(float relativeTime, float startValue, float change, float duration)
         {
             float t = relativeTime / (duration / 2);
-            float tMinusTwice = t - 2;
+            float tMinusTwo = t - 2;
             float result = 0;
             if (t < 1)
             {
@@ -18,7 +18,7 @@ namespace ZalraFen.Library.SignDisplay
             }
             else
             {
-                result = change / 2 * (float)(Math.Sqrt((double)(1 - tMinusTwice * tMinusTwice)) + 1) + startValue;
+                result = change / 2 * (float)(Math.Sqrt((double)(1 - tMinusTwo * tMinusTwo)) + 1) + startValue;
             }
             return result;
         }

@@ -316,15 +316,15 @@ namespace ZalraFen.Library.SignDisplay
                         string playlistName = row.PlaylistName;
                         if (playlistName != null && playlistName.Length > 0)
                         {
-                            var playlistX = this.playlists.Where(s => s.PlaylistName.Equals(playlistName, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
-                            if (playlistX == null)
+                            var namedPlaylist = this.playlists.Where(s => s.PlaylistName.Equals(playlistName, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
+                            if (namedPlaylist == null)
                             {
                                 string message = string.Format(CultureInfo.InvariantCulture, Resources.Resources.MissingPlaylistFormat, row.PlaylistName);
                                 ZalrafenStateManager.Instance.LogError(message);
                             }
                             else
                             {
-                                playlist = new VideoPlaylist(playlistX);
+                                playlist = new VideoPlaylist(namedPlaylist);
                             }
                         }
                     }

@@ -554,19 +554,19 @@ namespace ZalraFen.Library.SignDisplay
 
         private void UpdateVideoTime()
         {
-            VideoPlaylist vidObj = currentValues.Section.VideoPlaylist;
+            VideoPlaylist videoPlaylist = currentValues.Section.VideoPlaylist;
 
             currentValues.VideoTime = 0L;
             currentValues.Video = null;
             currentValues.IsVideoInPreDelay = false;
 
-            if (vidObj == null || vidObj.DurationMilliseconds <= 0L)
+            if (videoPlaylist == null || videoPlaylist.DurationMilliseconds <= 0L)
             {
                 // No video or its duration is zero.
                 return;
             }
 
-            long playlistDuration = vidObj.DurationMilliseconds;
+            long playlistDuration = videoPlaylist.DurationMilliseconds;
 
             if (newSection && !justPopped)
             {
@@ -585,11 +585,11 @@ namespace ZalraFen.Library.SignDisplay
             // Calculate the time inside that iteration
             long timeInPlaylist = playlistTime % playlistDuration;
 
-            currentValues.Video = vidObj.GetVideoForPlaylistTime(timeInPlaylist);
+            currentValues.Video = videoPlaylist.GetVideoForPlaylistTime(timeInPlaylist);
             if (currentValues.Video == null)
             {
-                string errStr = String.Format(CultureInfo.InvariantCulture, "No video matched the playlist time '{0}'", timeInPlaylist);
-                throw new InvalidOperationException(errStr);
+                string message = String.Format(CultureInfo.InvariantCulture, "No video matched the playlist time '{0}'", timeInPlaylist);
+                throw new InvalidOperationException(message);
             }
 
             long videoPlaylistStart = currentValues.Video.StartTimeInPlaylist;

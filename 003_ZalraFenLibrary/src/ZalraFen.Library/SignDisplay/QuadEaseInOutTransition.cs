@@ -9,11 +9,11 @@ namespace ZalraFen.Library.SignDisplay
         {
             float result = 0f;
             float t = relativeTime / (duration / 2);
-            float tMinusTwo = t - 1;
+            float tMinusOne = t - 1;
             if (t < 1)
                 result = change / 2 * t * t + startValue;
             else
-                result = -change / 2 * ((tMinusTwo) * (tMinusTwo - 2) - 1) + startValue;
+                result = -change / 2 * ((tMinusOne) * (tMinusOne - 2) - 1) + startValue;
             return result;
         }
     }

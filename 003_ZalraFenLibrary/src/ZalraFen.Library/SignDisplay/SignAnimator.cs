@@ -100,13 +100,13 @@ namespace ZalraFen.Library.SignDisplay
             float yOffset = 0;
             if (ratioWidth < ratioHeight)
             {
-                var widthOfRenderedSign = signHeight * scaleFactor;
-                yOffset = (this.renderTargetHeight - widthOfRenderedSign) / 2;
+                var heightOfRenderedSign = signHeight * scaleFactor;
+                yOffset = (this.renderTargetHeight - heightOfRenderedSign) / 2;
             }
             else if (ratioHeight < ratioWidth)
             {
-                var heightOfRenderedSign = signWidth * scaleFactor;
-                xOffset = (this.renderTargetWidth - heightOfRenderedSign) / 2;
+                var widthOfRenderedSign = signWidth * scaleFactor;
+                xOffset = (this.renderTargetWidth - widthOfRenderedSign) / 2;
             }
 
             this.OffsetX = xOffset;
@@ -243,10 +243,10 @@ namespace ZalraFen.Library.SignDisplay
             if (int.TryParse(layer.Parent, out groupLayerId) && !layer.LayerType.Equals("group", StringComparison.OrdinalIgnoreCase))
             {
                 // Get the parent layer if it exists and has its own animations
-                var grpLayer = sign.Layers.Where(l => l.LayerId.Equals(groupLayerId)).FirstOrDefault();
-                if (grpLayer != null)
+                var groupLayer = sign.Layers.Where(l => l.LayerId.Equals(groupLayerId)).FirstOrDefault();
+                if (groupLayer != null)
                 {
-                    result = GetAnimatedValues(sign, grpLayer, animationTimeMilliseconds);
+                    result = GetAnimatedValues(sign, groupLayer, animationTimeMilliseconds);
                 }
             }
 
@@ -255,8 +255,8 @@ namespace ZalraFen.Library.SignDisplay
 
         public float ConvertFrameToMilliseconds(long frameValue)
         {
-            var ticksPerFrame = 1000.0F / this.FramesPerSecondSetting;
-            var millisecondValue = frameValue * ticksPerFrame;
+            var millisecondsPerFrame = 1000.0F / this.FramesPerSecondSetting;
+            var millisecondValue = frameValue * millisecondsPerFrame;
             return millisecondValue;
         }
 

@@ -120,7 +120,7 @@ namespace ZalraFen.Library.TransitionModes
 
         private void AcquiringId()
         {
-            Device response = this.GetResponse(Request.CreatesConfigRetrievalRequest(configuration));
+            Device response = this.GetResponse(Request.CreateConfigRetrievalRequest(configuration));
             if (response != null && response.Configuration != null && response.Configuration.DeviceId > 0)
             {
                 configuration.SaveConfigSettings(response);
@@ -142,7 +142,7 @@ namespace ZalraFen.Library.TransitionModes
 
         private void WaitingForRegistration()
         {
-            Device response = this.GetResponse(Request.CreatesConfigRetrievalRequest(configuration));
+            Device response = this.GetResponse(Request.CreateConfigRetrievalRequest(configuration));
             if (response != null && response.Configuration != null && response.Configuration.ZoneId > 0)
             {
                 XmlSerializerHelper.SaveXml(response, ZalrafenStateManager.Instance.ApplicationConfiguration.PrimaryFilesFolder + Resources.ConfigFileName);

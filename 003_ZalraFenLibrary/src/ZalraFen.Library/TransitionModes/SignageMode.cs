@@ -21,7 +21,7 @@ namespace ZalraFen.Library.TransitionModes
         /// <summary>
         /// Timer used to check for and download configuration and manifest files from the sign server.
         /// </summary>
-        private Timer configAndManifestRetrivalTimer;
+        private Timer configAndManifestRetrievalTimer;
 
         /// <summary>
         /// Configuration for Signage mode.
@@ -51,12 +51,12 @@ namespace ZalraFen.Library.TransitionModes
             this.form = form;
             this.demandNewManifest = new BoolHolder(false);
 
-            this.configAndManifestRetrivalTimer = new Timer();
+            this.configAndManifestRetrievalTimer = new Timer();
 
             if (!ZalrafenStateManager.Instance.ApplicationConfiguration.DisableDownload)
             {
-                this.configAndManifestRetrivalTimer.AutoReset = false;
-                this.configAndManifestRetrivalTimer.Elapsed += (object sender, ElapsedEventArgs e) =>
+                this.configAndManifestRetrievalTimer.AutoReset = false;
+                this.configAndManifestRetrievalTimer.Elapsed += (object sender, ElapsedEventArgs e) =>
                     {
                         try
                         {
@@ -67,17 +67,17 @@ namespace ZalraFen.Library.TransitionModes
                         finally
                         {
                             double expectedInterval = ZalrafenStateManager.Instance.Configuration.DownloadInterval * 1000;
-                            if (this.configAndManifestRetrivalTimer.Interval != expectedInterval)
+                            if (this.configAndManifestRetrievalTimer.Interval != expectedInterval)
                             {
-                                this.configAndManifestRetrivalTimer.Interval = expectedInterval;
+                                this.configAndManifestRetrievalTimer.Interval = expectedInterval;
                             }
 
                             // Restart the Timer with the configured download interval.
-                            this.configAndManifestRetrivalTimer.Start();
+                            this.configAndManifestRetrievalTimer.Start();
                         }
                     };
-                this.configAndManifestRetrivalTimer.Interval = this.configuration.DownloadInterval * 1000;
-                this.configAndManifestRetrivalTimer.Start();
+                this.configAndManifestRetrievalTimer.Interval = this.configuration.DownloadInterval * 1000;
+                this.configAndManifestRetrievalTimer.Start();
             }
         }
 
@@ -294,7 +294,7 @@ namespace ZalraFen.Library.TransitionModes
                 return;
             }
 
-            Uri newManifestDownloadRequest = new Uri(Request.CreatesManifestDownloadRequest(this.configuration, this.demandNewManifest.GetValue()));
+            Uri newManifestDownloadRequest = new Uri(Request.CreateManifestDownloadRequest(this.configuration, this.demandNewManifest.GetValue()));
 
             Response rsp = NetworkManager.GetResponseFromServer(newManifestDownloadRequest);
 
@@ -485,9 +485,9 @@ namespace ZalraFen.Library.TransitionModes
 
             if (typeToConvert != null && rsp != null && rsp.ResponseXml != null)
             {
-                var dartResult = XmlSerializerHelper.Deserialize(rsp.ResponseXml, typeToConvert, resourceName);
+                var signData = XmlSerializerHelper.Deserialize(rsp.ResponseXml, typeToConvert, resourceName);
 
-                result.Add((ISignData)dartResult);
+                result.Add((ISignData)signData);
 
                 if (!Directory.Exists(file.SavingFilePath))
                 {
@@ -509,12 +509,12 @@ namespace ZalraFen.Library.TransitionModes
         /// <returns>True when the files are downloaded, false otherwise.</returns>
         private bool DownloadSecondaryFilesFor(List<ISignData> signageList)
         {
-            List<DownloadFile> secondaryFileRefrences = new List<DownloadFile>();
-            DownloadAssessor.FillWithSecondaryFiles(signageList, secondaryFileRefrences, this.configuration);
+            List<DownloadFile> secondaryFileReferences = new List<DownloadFile>();
+            DownloadAssessor.FillWithSecondaryFiles(signageList, secondaryFileReferences, this.configuration);
 
             this.LogWarning(Resources.Resources.SecondaryFilesReceivedWarning);
 
-            bool isDone = this.DownloadSecondaryFiles(secondaryFileRefrences.AsReadOnly());
+            bool isDone = this.DownloadSecondaryFiles(secondaryFileReferences.AsReadOnly());
 
             return isDone;
         }
@@ -526,22 +526,22 @@ namespace ZalraFen.Library.TransitionModes
         /// <returns>True if ok, false otherwise.</returns>
         private bool DownloadSecondaryFiles(ReadOnlyCollection<DownloadFile> files)
         {
-            List<DownloadFile> notDownloadRequiredFiles = new List<DownloadFile>();
+            List<DownloadFile> filesToDownload = new List<DownloadFile>();
             foreach (DownloadFile file in files)
             {
-                if (!notDownloadRequiredFiles.Exists(f => f.
+                if (!filesToDownload.Exists(f => f.
                         FileChecksum.Equals(file.FileChecksum, StringComparison.OrdinalIgnoreCase) &&
                         f.SavingFilePath.Equals(file.SavingFilePath, StringComparison.OrdinalIgnoreCase) &&
                         f.FileName.Equals(file.FileName, StringComparison.OrdinalIgnoreCase)))
                 {
                     if (!IsGoodFile(file.GetAbsoluteSavingPath()))
                     {
-                        notDownloadRequiredFiles.Add(file);
+                        filesToDownload.Add(file);
                     }
                 }
             }
 
-            return NetworkManager.DownloadFiles(notDownloadRequiredFiles, this.form, true);
+            return NetworkManager.DownloadFiles(filesToDownload, this.form, true);
         }
 
         /// <summary>
@@ -549,7 +549,7 @@ namespace ZalraFen.Library.TransitionModes
         /// </summary>
         private void CheckForConfigDownload()
         {
-            Uri configRetrievalRequest = new Uri(Request.CreatesConfigRetrievalRequest(this.configuration));
+            Uri configRetrievalRequest = new Uri(Request.CreateConfigRetrievalRequest(this.configuration));
 
             Response rsp = NetworkManager.GetResponseFromServer(configRetrievalRequest);
 
@@ -606,9 +606,9 @@ namespace ZalraFen.Library.TransitionModes
         {
             if (!disposing)
             {
-                if (this.configAndManifestRetrivalTimer != null)
+                if (this.configAndManifestRetrievalTimer != null)
                 {
-                    this.configAndManifestRetrivalTimer.Dispose();
+                    this.configAndManifestRetrievalTimer.Dispose();
                 }
             }
         }

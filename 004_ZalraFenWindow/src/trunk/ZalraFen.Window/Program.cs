@@ -53,12 +53,12 @@ namespace ZalraFen.Win
                         }
                         else
                         {
-                            if (stateManager.GetLocalOptions.StartMode == StartMode.PromptOnStart)
+                            if (stateManager.LocalOptions.StartMode == StartMode.PromptOnStart)
                             {
                                 AskForStartMode();
                             }
                             
-                            if (stateManager.GetLocalOptions.StartMode == StartMode.RunAsWindow)
+                            if (stateManager.LocalOptions.StartMode == StartMode.RunAsWindow)
                             {
                                 windowMode = WindowMode.ResizableWindow;
                             }
@@ -123,7 +123,7 @@ namespace ZalraFen.Win
                 startMode = StartMode.RunAsWindow;
             }
 
-            ZalrafenStateManager.Instance.GetLocalOptions.StartMode = startMode;
+            ZalrafenStateManager.Instance.LocalOptions.StartMode = startMode;
             ZalrafenStateManager.Instance.WriteLocalOptionsToFile();
         }
     }

@@ -43,22 +43,22 @@ namespace ZalraFen.Library.SignDisplay.Scheduling
             int countEvents = this.events.Count();
             for (int i = countEvents - 1; i >= 0; i--)
             {
-                ITimedEvent tsimedEvent = this.events.ElementAt(i);
-                SimpleDate tsArt = tsimedEvent.StartDate;
-                if (today.IsBeforeDate(tsArt))
+                ITimedEvent timedEvent = this.events.ElementAt(i);
+                SimpleDate startDate = timedEvent.StartDate;
+                if (today.IsBeforeDate(startDate))
                 {
                     continue;
                 }
 
-                if (tsimedEvent.IsOneOff && !today.EqualsDate(tsArt))
+                if (timedEvent.IsOneOff && !today.EqualsDate(startDate))
                 {
                     continue;
                 }
 
-                TimeOfDay tod = tsimedEvent.TimeOfDay;
+                TimeOfDay tod = timedEvent.TimeOfDay;
                 if (tod.IsBeforeOrEqualsTime(now))
                 {
-                    return tsimedEvent;
+                    return timedEvent;
                 }
             }
 

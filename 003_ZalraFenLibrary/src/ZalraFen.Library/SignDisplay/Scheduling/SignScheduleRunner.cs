@@ -35,16 +35,16 @@ namespace ZalraFen.Library.SignDisplay.Scheduling
 
         protected override void RunEvent(ITimedEvent timedEvent)
         {
-            BundleEvent bundEvt = (BundleEvent)timedEvent;
+            BundleEvent bundleEvent = (BundleEvent)timedEvent;
             this.playingNoSchedule = false;
-            this.nowPlaying = bundEvt.Bundle;
+            this.nowPlaying = bundleEvent.Bundle;
             this.subPlayer.PlayBundle(this.nowPlaying);
         }
 
         protected override bool IsCurrentlyRunning(ITimedEvent timedEvent)
         {
-            BundleEvent bundEvt = (BundleEvent)timedEvent;
-            Bundle other = bundEvt.Bundle;
+            BundleEvent bundleEvent = (BundleEvent)timedEvent;
+            Bundle other = bundleEvent.Bundle;
             return this.nowPlaying == other;
         }
     }
