@@ -14,11 +14,11 @@ namespace ZalraFen.Library.SignDisplay
             float result = 0;
             if (t < 1)
             {
-                result = -change / 2 * (float)(Math.Sqrt((double)(1 - t * t)) - 1) + startValue;
+                result = -change / 2 * (float)(Math.Sqrt(1 - t * t) - 1) + startValue;
             }
             else
             {
-                result = change / 2 * (float)(Math.Sqrt((double)(1 - tMinusTwo * tMinusTwo)) + 1) + startValue;
+                result = change / 2 * (float)(Math.Sqrt(1 - tMinusTwo * tMinusTwo) + 1) + startValue;
             }
             return result;
         }

@@ -10,7 +10,7 @@ namespace ZalraFen.Library.SignDisplay
         public float Calculate(float relativeTime, float startValue, float change, float duration)
         {
             float t = relativeTime / duration - 1;
-            return change * (float)Math.Sqrt((double)(1 - t * t)) + startValue;
+            return change * (float)Math.Sqrt(1 - t * t) + startValue;
         }
     }
 }

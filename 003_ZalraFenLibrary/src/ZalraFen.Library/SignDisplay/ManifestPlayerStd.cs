@@ -63,7 +63,7 @@ namespace ZalraFen.Library.SignDisplay
             this.signs = signData.Where(sd => sd as Sign != null).Cast<Sign>().ToList();
             this.playlists = signData.Where(sd => sd as Playlist != null).Cast<Playlist>().ToList();
             this.sequences = signData.Where(sd => sd as Sequence != null).Cast<Sequence>().ToList();
-            this.schedules = manifest.Signlists.Where(sd => sd != null).Cast<SignlistNode>().ToList();
+            this.schedules = manifest.Signlists.Where(sd => sd != null).ToList();
 
             string defaultPlaylistName = zone.ZonePlaylistName;
             this.defaultVideos = null;

@@ -54,13 +54,13 @@ namespace ZalraFen.Library.SignDisplay
                 long change = correction;
                 if (this.previousCorrection != null)
                 {
-                    change = (int)Math.Abs(correction - this.previousCorrection.Value);
+                    change = Math.Abs(correction - this.previousCorrection.Value);
                     if (change > 150)
                     {
                         ZalrafenStateManager.Instance.Logger.LogWarning(string.Format(CultureInfo.InvariantCulture, Resources.Resources.NtpSpikeFormat, change));
                         this.sntpClient.Connect(false);
                         correction = this.sntpClient.LocalClockOffset;
-                        change = Math.Abs(correction - (long)this.previousCorrection);
+                        change = Math.Abs(correction - this.previousCorrection.Value);
                     }
                 }
 

@@ -68,8 +68,7 @@ namespace ZalraFen.Library.SignDisplay
         public static int CalculateFrameRate()
         {
             var ticks = DateTime.Now.Ticks;
-            // Number of ticks in 1 second = 10000000
-            if (ticks - lastTick >= 10000000)
+            if (ticks - lastTick >= TimeSpan.TicksPerSecond)
             {
                 lastFrameRate = frameRate;
                 frameRate = 0;
@@ -311,7 +310,7 @@ namespace ZalraFen.Library.SignDisplay
             TransformForDeviceRotation();
             HideClippedArea();
 
-            if ((downloadProgress ?? 0) > 0 && downloadProgress != null && (int)downloadProgress.Value < 100)
+            if ((downloadProgress ?? 0) > 0 && downloadProgress != null && downloadProgress.Value < 100)
             {
                 DrawLoadingProgress(downloadProgress.Value);
             }

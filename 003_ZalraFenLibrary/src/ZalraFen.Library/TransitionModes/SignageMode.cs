@@ -229,11 +229,11 @@ namespace ZalraFen.Library.TransitionModes
                 XmlDocument doc = new XmlDocument();
                 doc.Load(textReader);
 
-                ISignData sequence = (Sequence)XmlSerializerHelper.Deserialize(doc, typeof(Sequence), null);
+                Sequence sequence = (Sequence)XmlSerializerHelper.Deserialize(doc, typeof(Sequence), null);
 
                 if (sequence != null)
                 {
-                    ((Sequence)sequence).Name = sequenceName;
+                    sequence.Name = sequenceName;
                     result.Add(sequence);
                 }
             }
