@@ -42,8 +42,7 @@ namespace ZalraFen.Library
                 serverNameElement.InnerText = options.GetServerName();
 
                 var startModeElement = (XmlElement)root.AppendChild(document.CreateElement(StartModeTag));
-                StartMode mode = options.StartMode;
-                startModeElement.InnerText = GetValueFor(mode);
+                startModeElement.InnerText = GetValueFor(options.StartMode);
 
                 var screenNameElement = (XmlElement)root.AppendChild(document.CreateElement(ScreenNameTag));
                 screenNameElement.InnerText = options.ScreenName;
@@ -78,8 +77,7 @@ namespace ZalraFen.Library
                 {
                     try
                     {
-                        string serverName = serverNameNode.InnerText;
-                        options.SetZalraFenServerName(serverName);
+                        options.SetZalraFenServerName(serverNameNode.InnerText);
                     }
                     catch (Exception ex)
                     {
@@ -92,16 +90,13 @@ namespace ZalraFen.Library
                 var startModeNode = document.SelectSingleNode(LocalOptionsTag + "/" + StartModeTag);
                 if (startModeNode != null)
                 {
-                    string mode = startModeNode.InnerText;
-                    StartMode parsedMode = GetModeFor(mode);
-                    options.StartMode = parsedMode;
+                    options.StartMode = GetModeFor(startModeNode.InnerText);
                 }
 
                 var screenNameNode = document.SelectSingleNode(LocalOptionsTag + "/" + ScreenNameTag);
                 if (screenNameNode != null)
                 {
-                    string screenName = screenNameNode.InnerText;
-                    options.ScreenName = screenName;
+                    options.ScreenName = screenNameNode.InnerText;
                 }
             }
             catch (Exception ex)

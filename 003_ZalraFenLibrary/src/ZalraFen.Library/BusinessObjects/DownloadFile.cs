@@ -78,8 +78,7 @@ namespace ZalraFen.Library.BusinessObjects
         /// <returns>Gets the saving path combined with the file name</returns>
         public string GetAbsoluteSavingPath()
         {
-            string filePath = Path.Combine(this.SavingFilePath, this.FileName);
-            return filePath;
+            return Path.Combine(this.SavingFilePath, this.FileName);
         }
         #endregion
     }

@@ -225,8 +225,7 @@ namespace ZalraFen.Library.BusinessObjects
         {
             string drivePathInfo = Path.GetDirectoryName(
                 Assembly.GetExecutingAssembly().Location).Substring(0, 1);
-            var driveInfo = new DriveInfo(drivePathInfo);
-            return driveInfo;
+            return new DriveInfo(drivePathInfo);
         }
 
         /// <summary>

@@ -20,9 +20,8 @@ namespace ZalraFen.Library.Forms
 
             if (currentState == this.lastState) { return null; }
 
-            FormWindowState newState = currentState;
             this.lastState = currentState;
-            return newState;
+            return currentState;
         }
     }
 }

@@ -60,8 +60,7 @@ namespace ZalraFen.Library.SerializationObject
         /// <returns>List of ISignageAction, associated with the given time</returns>
         public IReadOnlyList<ISignageAction> GetActionsForTime(long signTime)
         {
-            List<ISignageAction> actions = timedActions[signTime];
-            return actions;
+            return timedActions[signTime];
         }
 
         /// <summary>

@@ -67,8 +67,7 @@ namespace ZalraFen.Library.SignDisplay
             Section section = new Section(sign, -2, null, 0L);
             SequencePackage seq = new SequencePackage(sign.ProjectName);
             seq.AddSection(section);
-            Bundle b = new Bundle(seq);
-            this.PlayBundle(b);
+            this.PlayBundle(new Bundle(seq));
         }
 
         /// <summary>

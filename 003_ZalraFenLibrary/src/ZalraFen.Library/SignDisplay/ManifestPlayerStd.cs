@@ -209,8 +209,7 @@ namespace ZalraFen.Library.SignDisplay
             var schedule = this.schedules.Where(s => s.Name.Equals(schedName, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
             if (schedule == null)
             {
-                var messageFormat = CultureInfo.InvariantCulture;
-                string message = string.Format(messageFormat, Resources.Resources.MissingScheduleFormat, schedName);
+                string message = string.Format(CultureInfo.InvariantCulture, Resources.Resources.MissingScheduleFormat, schedName);
                 ZalrafenStateManager.Instance.LogError(message);
 
                 this.PlayNoSignAvailable();
@@ -293,8 +292,7 @@ namespace ZalraFen.Library.SignDisplay
 
             if (sequence == null)
             {
-                var messageFormat = CultureInfo.InvariantCulture;
-                string message = string.Format(messageFormat, Resources.Resources.MissingSequenceFormat, sequenceName);
+                string message = string.Format(CultureInfo.InvariantCulture, Resources.Resources.MissingSequenceFormat, sequenceName);
                 ZalrafenStateManager.Instance.LogError(message);
             }
             else
@@ -334,9 +332,8 @@ namespace ZalraFen.Library.SignDisplay
 
                     beginTime = section.EndTimeInSequence;
 
-                    var messageFormat = CultureInfo.InvariantCulture;
                     string msg = string.Format(
-                        messageFormat,
+                        CultureInfo.InvariantCulture,
                         Resources.Resources.PreparedSectionMessageFormat,
                         section.Name,
                         section.DurationMilliseconds,
@@ -369,8 +366,7 @@ namespace ZalraFen.Library.SignDisplay
 
             if (sign == null)
             {
-                var messageFormat = CultureInfo.InvariantCulture;
-                string message = string.Format(messageFormat, Resources.Resources.MissingSignFormat, signName);
+                string message = string.Format(CultureInfo.InvariantCulture, Resources.Resources.MissingSignFormat, signName);
                 ZalrafenStateManager.Instance.LogError(message);
             }
             else

@@ -146,8 +146,7 @@ namespace ZalraFen.Library.SignDisplay
             lastValues.Clear();
 
             long time = WallTimeProducer.Time;
-            SequencePlayState ss = new SequencePlayState(sequence, time);
-            this.sequenceState = ss;
+            this.sequenceState = new SequencePlayState(sequence, time);
             bundleState.Add(sequenceState, push);
 
             if (!synchronizedMode || (synchronizedMode && push))
@@ -497,8 +496,7 @@ namespace ZalraFen.Library.SignDisplay
 
             if (newSequenceIteration)
             {
-                var sequenceToSignal = sequenceState.Sequence;
-                this.SequenceStarted(sequenceToSignal, currentValues.SequenceIteration);
+                this.SequenceStarted(sequenceState.Sequence, currentValues.SequenceIteration);
             }
         }
 

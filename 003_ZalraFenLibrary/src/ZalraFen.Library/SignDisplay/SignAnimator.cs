@@ -256,8 +256,7 @@ namespace ZalraFen.Library.SignDisplay
         public float ConvertFrameToMilliseconds(long frameValue)
         {
             var millisecondsPerFrame = 1000.0F / this.FramesPerSecondSetting;
-            var millisecondValue = frameValue * millisecondsPerFrame;
-            return millisecondValue;
+            return frameValue * millisecondsPerFrame;
         }
 
         private static AnimatedValues GetVideoLayerValues(Sign sign, LayerNode layer)

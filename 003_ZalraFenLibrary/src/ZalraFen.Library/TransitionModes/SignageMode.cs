@@ -400,8 +400,6 @@ namespace ZalraFen.Library.TransitionModes
         {
             bool allDone = true;
 
-            var savingPath = ZalrafenStateManager.Instance.ApplicationConfiguration.PrimaryReferenceFilesFolder;
-
             this.LogWarning(Resources.Resources.PrimaryFilesReceivedWarning);
             foreach (var file in primaryFileReferences)
             {
@@ -514,9 +512,7 @@ namespace ZalraFen.Library.TransitionModes
 
             this.LogWarning(Resources.Resources.SecondaryFilesReceivedWarning);
 
-            bool isDone = this.DownloadSecondaryFiles(secondaryFileReferences.AsReadOnly());
-
-            return isDone;
+            return this.DownloadSecondaryFiles(secondaryFileReferences.AsReadOnly());
         }
 
         /// <summary>

@@ -31,9 +31,7 @@ namespace ZalraFen.Library.UtilityHelpers
             bool success = false;
             try
             {
-                DirectoryInfo primaryRefFolder = new DirectoryInfo(folder);
-
-                EmptyFolder(primaryRefFolder);
+                EmptyFolder(new DirectoryInfo(folder));
                 success = true;
             }
             catch (ArgumentException e)

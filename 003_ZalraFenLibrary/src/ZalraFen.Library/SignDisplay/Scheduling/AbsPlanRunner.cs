@@ -128,8 +128,7 @@ namespace ZalraFen.Library.SignDisplay.Scheduling
                 }
                 catch (Exception e)
                 {
-                    var messageFormat = CultureInfo.InvariantCulture;
-                    var message = string.Format(messageFormat, Resources.Resources.EventProblemFormat, e.Message);
+                    var message = string.Format(CultureInfo.InvariantCulture, Resources.Resources.EventProblemFormat, e.Message);
                     ZalrafenStateManager.Instance.Logger.LogError(message, e);
                 }
             }

@@ -31,9 +31,8 @@ namespace ZalraFen.Library.SignDisplay.Scheduling
         {
             if (today == null || now == null)
             {
-                var messageFormat = CultureInfo.InvariantCulture;
                 string message = string.Format(
-                                       messageFormat,
+                                       CultureInfo.InvariantCulture,
                                        Resources.Resources.UnexpectedNullParameterFormat,
                                        MethodBase.GetCurrentMethod().Name);
                 ZalrafenStateManager.Instance.LogError(message);

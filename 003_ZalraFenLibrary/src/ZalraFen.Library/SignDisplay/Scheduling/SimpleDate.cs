@@ -44,8 +44,7 @@ namespace ZalraFen.Library.SignDisplay.Scheduling
         /// <returns>a new <see cref="SimpleDate"/> object or null.</returns>
         public static SimpleDate GetNewForDayMonthYear(int day, int month, int year)
         {
-            SimpleDate date = new SimpleDate(day, month, year);
-            return date;
+            return new SimpleDate(day, month, year);
         }
         /// <summary>
         /// Creates a new simple date object from an existing one.
@@ -62,8 +61,7 @@ namespace ZalraFen.Library.SignDisplay.Scheduling
             int month = date.Month;
             int year = date.Year;
 
-            SimpleDate newDate = GetNewForDayMonthYear(day, month, year);
-            return newDate;
+            return GetNewForDayMonthYear(day, month, year);
         }
 
         /// <summary>
@@ -93,8 +91,7 @@ namespace ZalraFen.Library.SignDisplay.Scheduling
                     return null;
                 }
 
-                SimpleDate newDate = GetNewForDayMonthYear(day, month, year);
-                return newDate;
+                return GetNewForDayMonthYear(day, month, year);
             }
             catch (FormatException)
             {
@@ -243,8 +240,7 @@ namespace ZalraFen.Library.SignDisplay.Scheduling
         /// <returns>A <see cref="System.String"/> that represents this instance.</returns>
         public override string ToString()
         {
-            string str = string.Empty + this.Day + "/" + this.Month + "/" + this.Year;
-            return str;
+            return string.Empty + this.Day + "/" + this.Month + "/" + this.Year;
         }
         #endregion
     }

@@ -42,8 +42,7 @@ namespace ZalraFen.Library.SignDisplay.Scheduling
         /// <returns>a new <see cref="TimeOfDay"/> object or null.</returns>
         public static TimeOfDay GetNewForHourMinSec(int hour, int min, int sec)
         {
-            TimeOfDay time = new TimeOfDay(hour, min, sec);
-            return time;
+            return new TimeOfDay(hour, min, sec);
         }
 
         /// <summary>
@@ -54,8 +53,7 @@ namespace ZalraFen.Library.SignDisplay.Scheduling
         /// <returns>a new <see cref="TimeOfDay"/> object or null.</returns>
         public static TimeOfDay GetNewForHourMin(int hour, int min)
         {
-            TimeOfDay time = new TimeOfDay(hour, min, 0);
-            return time;
+            return new TimeOfDay(hour, min, 0);
         }
 
         /// <summary>
@@ -83,8 +81,7 @@ namespace ZalraFen.Library.SignDisplay.Scheduling
                     return null;
                 }
 
-                TimeOfDay newDate = GetNewForHourMin(hour, min);
-                return newDate;
+                return GetNewForHourMin(hour, min);
             }
             catch (FormatException)
             {
