@@ -163,7 +163,7 @@ namespace ZalraFen.Library.SignDisplay
         public void PrepareNextSign(Sign nextSign)
         {
             if (nextSign == null) { return; }
-            Task task = Task.Run(() =>
+            Task.Run(() =>
             {
                 lock (syncLock)
                 {
@@ -291,15 +291,15 @@ namespace ZalraFen.Library.SignDisplay
             if (layerNode == null) { throw new ArgumentNullException("layerNode"); }
             if (string.IsNullOrWhiteSpace(textToRender)) { throw new ArgumentNullException("textToRender"); }
 
-            TextLayout returnSetting = TextLayouts[layerNode.LayerId];
+            TextLayout textLayout = TextLayouts[layerNode.LayerId];
             if (!textToRender.Equals(previousTextRendered))
             {
-                returnSetting = CreateTextLayout(layerNode, textToRender);
+                textLayout = CreateTextLayout(layerNode, textToRender);
                 TextLayouts[layerNode.LayerId].Dispose();
-                TextLayouts[layerNode.LayerId] = returnSetting;
+                TextLayouts[layerNode.LayerId] = textLayout;
             }
 
-            return returnSetting;
+            return textLayout;
         }
 
         /// <summary>
