@@ -28,7 +28,7 @@ namespace ZalraFen.Tests
         public PlayerRun(string serverName, string startMode = "window")
         {
             Folder = TestSupport.NewFolder();
-            var built = TestSupport.Repo("004_ZalraFenWindow", "src", "trunk", "ZalraFen.Window", "bin", "Debug");
+            var built = TestSupport.Repo("ZalraFen.Win", "bin", "Debug");
             foreach (var file in Directory.GetFiles(built, "*", SearchOption.AllDirectories).Where(IsBuilt))
             {
                 var target = Path.Combine(Folder, file.Substring(built.Length + 1));

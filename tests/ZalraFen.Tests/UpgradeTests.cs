@@ -22,7 +22,7 @@ namespace ZalraFen.Tests
         {
             var folder = Path.Combine(TestSupport.NewFolder(), "Upgrader");
             Directory.CreateDirectory(folder);
-            foreach (var file in Directory.GetFiles(TestSupport.Repo("004_ZalraFenWindow", "src", "trunk", "ZalraFen.Window", "bin", "Debug", "Upgrader")))
+            foreach (var file in Directory.GetFiles(TestSupport.Repo("ZalraFen.Win", "bin", "Debug", "Upgrader")))
             {
                 File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
             }
