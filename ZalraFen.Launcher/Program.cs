@@ -32,7 +32,7 @@ namespace ZalraFen.Launcher {
 			}
 			
 			ProcessStartInfo psi = new ProcessStartInfo();
-			psi.FileName = launchMe;
+			psi.FileName = Path.GetFullPath(launchMe);
 			psi.Arguments = launchArgs;
 			psi.WindowStyle = ProcessWindowStyle.Hidden;
 			psi.UseShellExecute = false;
