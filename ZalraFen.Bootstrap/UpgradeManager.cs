@@ -96,10 +96,10 @@ namespace ZalraFen.Bootstrap
         {
             var downloadUrl = new StringBuilder();
             downloadUrl.Append(this.baseUrl);
-            downloadUrl.AppendFormat("?device_id={0}", HttpUtility.HtmlEncode(this.deviceId));
-            downloadUrl.AppendFormat("&device_key={0}", HttpUtility.HtmlEncode(this.deviceKey));
+            downloadUrl.AppendFormat("?device_id={0}", HttpUtility.UrlEncode(this.deviceId));
+            downloadUrl.AppendFormat("&device_key={0}", HttpUtility.UrlEncode(this.deviceKey));
             downloadUrl.Append("&action=windowsClient");
-            downloadUrl.AppendFormat("&version={0}", HttpUtility.HtmlEncode(versionNumber));
+            downloadUrl.AppendFormat("&version={0}", HttpUtility.UrlEncode(versionNumber));
 
             Uri finalUri = null;
 
@@ -141,7 +141,18 @@ namespace ZalraFen.Bootstrap
             var debugProcessName = processName + ".vshost";
 
             var processes = Process.GetProcesses()
-                .Where(p => p.ProcessName.Equals(processName, StringComparison.OrdinalIgnoreCase) || p.ProcessName.Equals(debugProcessName, StringComparison.OrdinalIgnoreCase))
+                .Where(p =>
+                {
+                    try
+                    {
+                        return p.ProcessName.Equals(processName, StringComparison.OrdinalIgnoreCase) || p.ProcessName.Equals(debugProcessName, StringComparison.OrdinalIgnoreCase);
+                    }
+                    catch (InvalidOperationException)
+                    {
+                        // the process ended while the list was read
+                        return false;
+                    }
+                })
                 .ToList();
 
             foreach (var process in processes)

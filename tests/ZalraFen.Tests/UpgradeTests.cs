@@ -48,8 +48,9 @@ namespace ZalraFen.Tests
                 Process.Start(new ProcessStartInfo("cc", "-o \"" + player + "\" \"" + source + "\"") { UseShellExecute = false }).WaitForExit();
                 var running = Process.Start(new ProcessStartInfo(player) { UseShellExecute = false });
 
+                // a version with a plus sign reaches the server whole
                 Directory.CreateDirectory(Path.Combine(server.Content, "upgrades"));
-                using (var zip = ZipFile.Open(Path.Combine(server.Content, "upgrades", "WindowsPlayer_win2.7.6.zip"), ZipArchiveMode.Create))
+                using (var zip = ZipFile.Open(Path.Combine(server.Content, "upgrades", "WindowsPlayer_win2.7.6+1.zip"), ZipArchiveMode.Create))
                 {
                     zip.CreateEntry("upgraded.txt").Open().Close();
                     zip.CreateEntry("plugins/extra.txt").Open().Close();
@@ -57,7 +58,7 @@ namespace ZalraFen.Tests
 
                 var upgrader = Upgrader();
                 var code = TestSupport.RunMono(Path.Combine(upgrader, "ZalraFen.Bootstrap.exe"),
-                    string.Format("win2.7.6 7 0 https://{0}/api/device \"{1}\"", server.Name, player));
+                    string.Format("win2.7.6+1 7 0 https://{0}/api/device \"{1}\"", server.Name, player));
 
                 Assert.Equal(0, code);
                 Assert.True(running.WaitForExit(10000));
