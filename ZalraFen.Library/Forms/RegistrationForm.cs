@@ -61,7 +61,7 @@ namespace ZalraFen.Library.Forms
             {
                 foreach (var image in this.stepImages.Values)
                 {
-                    image.Image = LoadImage(Resources.PreloaderImageSmall);
+                    ShowImage(image, LoadImage(Resources.PreloaderImageSmall));
                 }
 
                 this.stepTexts[RegistrationState.Connected].Text = Resources.ConnectingToCloud;
@@ -78,7 +78,7 @@ namespace ZalraFen.Library.Forms
         /// <param name="imageFilePath">The image file.</param>
         public void UpdateImage(RegistrationState state, string imageFilePath)
         {
-            this.OnUiThread(() => this.stepImages[state].Image = LoadImageFile(imageFilePath));
+            this.OnUiThread(() => ShowImage(this.stepImages[state], LoadImageFile(imageFilePath)));
         }
 
         /// <summary>
@@ -107,6 +107,17 @@ namespace ZalraFen.Library.Forms
         private static Image LoadImageFile(string path)
         {
             return File.Exists(path) ? Image.FromFile(path) : null;
+        }
+
+        /// <summary>Shows an image in a step's box and releases the one it replaces, with its file.</summary>
+        private static void ShowImage(PictureBox box, Image image)
+        {
+            var previous = box.Image;
+            box.Image = image;
+            if (previous != null)
+            {
+                previous.Dispose();
+            }
         }
 
         private void OnUiThread(Action action)
