@@ -278,9 +278,7 @@ namespace ZalraFen.Library
             }
 
             // 19 EnableWebPage Alyout flag
-            enableWebpageLayer = !string.IsNullOrEmpty(
-                Convert.ToString(ConfigurationManager.AppSettings["EnableWebPageLayer"], CultureInfo.InvariantCulture)) ?
-                Convert.ToBoolean(ConfigurationManager.AppSettings["EnableWebPageLayer"], CultureInfo.InvariantCulture) : false;
+            bool.TryParse(ConfigurationManager.AppSettings["EnableWebPageLayer"], out enableWebpageLayer);
 
             // 20 webloader time interval
             if (!int.TryParse(

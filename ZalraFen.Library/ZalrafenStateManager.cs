@@ -23,6 +23,7 @@ namespace ZalraFen.Library
     {
         // to make it Thread Safe
         private static volatile ZalrafenStateManager instance = null;
+        private static volatile bool initialized = false;
         private static object lockObject = new object();
 
         private static IAppConfig testConfig = null;
@@ -62,7 +63,7 @@ namespace ZalraFen.Library
         {
             get
             {
-                if (instance == null)
+                if (!initialized)
                 {
                     lock (lockObject)
                     {
@@ -70,6 +71,7 @@ namespace ZalraFen.Library
                         {
                             instance = new ZalrafenStateManager();
                             instance.Initialize();
+                            initialized = true;
                         }
                     }
                 }
@@ -146,7 +148,7 @@ namespace ZalraFen.Library
                 args = args + argsAll[i] + " ";
             }
 
-            Process.Start(Application.ExecutablePath, "/restart" + Process.GetCurrentProcess().Id);
+            Process.Start(Application.ExecutablePath, args + "/restart" + Process.GetCurrentProcess().Id);
             Process.GetCurrentProcess().Kill();
         }
 
@@ -242,7 +244,7 @@ namespace ZalraFen.Library
         /// </summary>
         public void ReadLocalOptionsFromFile()
         {
-            var filePath = AppConfigSettings.LocalOptionsFile;
+            var filePath = localOptionsFilePath;
             LocalOptionsStorage storage = new LocalOptionsStorage(logger);
             storage.ReadFromFile(filePath, localOptions);
         }
@@ -252,7 +254,7 @@ namespace ZalraFen.Library
         /// </summary>
         public void WriteLocalOptionsToFile()
         {
-            var filePath = AppConfigSettings.LocalOptionsFile;
+            var filePath = localOptionsFilePath;
             LocalOptionsStorage storage = new LocalOptionsStorage(logger);
             storage.WriteToFile(localOptions, filePath);
         }

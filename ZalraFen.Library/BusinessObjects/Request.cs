@@ -206,7 +206,7 @@ namespace ZalraFen.Library.BusinessObjects
             }
 
             parameters.Append("&type=" + type);
-            parameters.Append("&name=" + fileName);
+            parameters.Append("&name=" + Uri.EscapeDataString(fileName));
 
             string request = string.Format(CultureInfo.InvariantCulture,
                 "{0}?{1}",

@@ -10,11 +10,11 @@ namespace ZalraFen.Library.SignDisplay {
     {
 		float result = 0f;
 		if (relativeTime == 0f)
-			result = startValue;
+			return startValue;
 		
 		float t = relativeTime / (duration / 2);
 		if (t == 2) 
-			result = startValue + change;
+			return startValue + change;
 		
 		float p = duration * (.3f + .15f);
 		float a = change;

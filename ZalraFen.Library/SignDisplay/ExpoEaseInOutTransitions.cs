@@ -11,9 +11,9 @@ namespace ZalraFen.Library.SignDisplay
         {
             float result = 0f;
             if (relativeTime == 0f)
-                result = startValue;
+                return startValue;
             if (relativeTime == duration)
-                result = startValue + change;
+                return startValue + change;
 			if ((relativeTime /= duration / 2) < 1) 
 				result = change / 2 * (float)(Math.Pow(2, 10 * (relativeTime - 1))) + startValue;
 			else 

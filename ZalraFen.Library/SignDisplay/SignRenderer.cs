@@ -194,7 +194,7 @@ namespace ZalraFen.Library.SignDisplay
             mediaPlayerControl.settings.setMode("loop", true);
             mediaPlayerControl.currentPlaylist = playlist;
             mediaPlayerControl.Ctlcontrols.currentItem = playlist[currentIndex];
-            mediaPlayerControl.Ctlcontrols.currentPosition = startTime/1000;
+            mediaPlayerControl.Ctlcontrols.currentPosition = startTime/1000.0;
         }
 
         public void StopVideo()

@@ -344,10 +344,10 @@ namespace ZalraFen.Library.TransitionModes
 
                         this.configuration.SetCurrentManifest(manifest);
 
-                        string.Format(
+                        this.LogWarning(string.Format(
                             CultureInfo.InvariantCulture,
                             Resources.Resources.NewManifestAdopted,
-                            manifest.Version);
+                            manifest.Version));
 
                         List<Manifest> usingManifestList = new List<Manifest>();
                         if (flashManifest != null)

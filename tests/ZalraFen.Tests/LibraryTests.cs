@@ -139,6 +139,7 @@ namespace ZalraFen.Tests
             Assert.EndsWith("&version=0", Request.CreateManifestDownloadRequest(config, true));
             Assert.Equal(server + "device_id=7&device_key=0&action=file&type=image&name=logo.png", Request.CreateFileDownloadRequest(config, "image", "logo.png"));
             Assert.Equal(server + "device_id=7&device_key=0&action=sliceinfo&type=slice&name=clip.mp4", Request.CreateFileDownloadRequest(config, "slice", "clip.mp4"));
+            Assert.EndsWith("&name=Spring%20%26%20Summer%20%231.png", Request.CreateFileDownloadRequest(config, "image", "Spring & Summer #1.png"));
         }
 
         [Fact]
@@ -208,6 +209,11 @@ namespace ZalraFen.Tests
             Assert.Equal(6.25f, AnimationCalculationFactory.Create("easeInOutCubic").Calculate(250, 0, 100, 1000), 3);
             Assert.Equal(93.75f, AnimationCalculationFactory.Create("easeInOutCubic").Calculate(750, 0, 100, 1000), 3);
             Assert.Equal(3f, AnimationCalculationFactory.Create("easeInOutBounce").Calculate(100, 0, 100, 1000), 1);
+            foreach (var family in new[] { "Expo", "Elastic" })
+            {
+                Assert.Equal(0f, AnimationCalculationFactory.Create("easeInOut" + family).Calculate(0, 0, 100, 1000));
+                Assert.Equal(100f, AnimationCalculationFactory.Create("easeInOut" + family).Calculate(1000, 0, 100, 1000));
+            }
         }
 
         [Fact]

@@ -65,10 +65,14 @@ namespace ZalraFen.Tests
             return (Manifest)XmlSerializerHelper.Deserialize(TestSupport.Xml("<manifest version='9'><signlists>" + signlists + "</signlists><zones><zone id='1' plname='Videos' " + zone + " /></zones></manifest>"), typeof(Manifest));
         }
 
+        private static Playlist LoadPlaylist()
+        {
+            return (Playlist)XmlSerializerHelper.Deserialize(TestSupport.Xml(File.ReadAllText(TestPlayer.Content("playlists", "Videos"))), typeof(Playlist));
+        }
+
         private void Play(Manifest manifest, params ISignData[] content)
         {
-            var playlist = (Playlist)XmlSerializerHelper.Deserialize(TestSupport.Xml(File.ReadAllText(TestPlayer.Content("playlists", "Videos"))), typeof(Playlist));
-            form.PlaySignageData(manifest, content.Concat(new ISignData[] { playlist }).ToList(), new BoolHolder(false));
+            form.PlaySignageData(manifest, content.Concat(new ISignData[] { LoadPlaylist() }).ToList(), new BoolHolder(false));
         }
 
         /// <summary>Draws frames as the signage form's idle loop does until the sign is shown.</summary>
@@ -179,6 +183,11 @@ namespace ZalraFen.Tests
             Assert.Equal(1, control.currentPlaylist.count);
             Assert.True(control.settings.getMode("loop"));
             Assert.True(control.Visible);
+
+            // a start between whole seconds keeps its milliseconds
+            var videos = new VideoPlaylist(LoadPlaylist());
+            ((ISignPlayer)Renderer).StartVideo(videos, videos.Videos[0], 1500, false);
+            Assert.Equal(1.5, control.Ctlcontrols.currentPosition);
         }
 
         [Fact]

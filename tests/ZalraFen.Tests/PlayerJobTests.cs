@@ -115,8 +115,14 @@ namespace ZalraFen.Tests
         [Fact]
         public void CachedContentPlaysWithoutTheServer()
         {
-            using (var player = new PlayerRun("localhost:1").Registered(true).Start())
+            using (var player = new PlayerRun("localhost:1").Registered(true))
             {
+                // a flag that is not true or false is taken as false
+                var config = XDocument.Load(player.Exe + ".config");
+                config.Descendants("add").Single(a => (string)a.Attribute("key") == "EnableWebPageLayer").SetAttributeValue("value", "yes");
+                config.Save(player.Exe + ".config");
+
+                player.Start();
                 player.WaitForLog("Starting sign Welcome.");
             }
         }
@@ -135,6 +141,7 @@ namespace ZalraFen.Tests
                 manifest.Save(Path.Combine(server.Content, "manifest.xml"));
 
                 player.Start();
+                player.WaitForLog("Manifest version 2 adopted.");
                 player.WaitForLog("Purged files (1)");
                 Assert.False(File.Exists(stale));
                 Assert.True(File.Exists(player.Data("Media", "logo1", "logo.png")));
@@ -169,10 +176,14 @@ namespace ZalraFen.Tests
                 File.WriteAllText(Path.Combine(server.Content, "commands", "1.xml"), "<device><command id='1' command='unregister' /></device>");
                 try
                 {
-                    player.Start();
+                    player.Start("/s");
                     player.WaitForLog("Unregistering the device.");
                     player.Wait(() => player.HasExited, 30000, "the old player to end");
                     player.WaitForLog("Registration started.");
+
+                    // the restarted player keeps the arguments that the old one was started with
+                    var pgrep = Process.Start(new ProcessStartInfo("pgrep", "-f \"" + player.Exe + " /s /restart\"") { UseShellExecute = false, RedirectStandardOutput = true });
+                    Assert.NotEqual(string.Empty, pgrep.StandardOutput.ReadToEnd().Trim());
                     player.Wait(() => File.Exists(player.Data("config.xml")) && Config(player, "device_id") == "1", 60000, "a new registration");
                     Assert.False(File.Exists(player.Data("Reference", "1", "Welcome.xml")));
                 }
