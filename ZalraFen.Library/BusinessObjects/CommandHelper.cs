@@ -123,9 +123,11 @@ namespace ZalraFen.Library.BusinessObjects
             using (var bmpScreenGrab = new Bitmap(regionSize.Width, 
                 regionSize.Height))
             {
-                Graphics backgroundGraphics = Graphics.FromImage(bmpScreenGrab);
-                backgroundGraphics.CopyFromScreen(sourceX, sourceY,
-                    destX, destY, regionSize);
+                using (Graphics backgroundGraphics = Graphics.FromImage(bmpScreenGrab))
+                {
+                    backgroundGraphics.CopyFromScreen(sourceX, sourceY,
+                        destX, destY, regionSize);
+                }
 
                 bmpScreenGrab.Save(fileName);
             }
@@ -265,6 +267,7 @@ namespace ZalraFen.Library.BusinessObjects
             {
                 name = Convert.ToString(subKey.GetValue("ProductName"), 
                     CultureInfo.InvariantCulture);
+                subKey.Close();
             }
 
             var osVersion = Environment.OSVersion;

@@ -60,6 +60,11 @@ namespace ZalraFen.Library.Forms
             }
 
             base.Dispose(disposing);
+            if (disposing)
+            {
+                // the labels' font, made for this form in SetControlLocation
+                this.signServer.Font.Dispose();
+            }
         }
 
         /// <summary>

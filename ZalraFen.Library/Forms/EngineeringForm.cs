@@ -204,8 +204,15 @@ namespace ZalraFen.Library.Forms
             this.unregister.Location = new Point(this.Width / 2, 360);
             this.exit.Location = new Point(this.Width / 2, 400);
             this.done.Location = new Point(this.Width / 2, 440);
+            Font previousLabelFont = this.deviceIdCaption.Font, previousButtonFont = this.edit.Font;
             this.deviceIdCaption.Font = this.playerVersionCaption.Font = this.addressCaption.Font = this.siteZoneCaption.Font = this.recentErrorCaption.Font = this.deviceId.Font = this.playerVersion.Font = this.address.Font = this.siteZone.Font = this.recentError.Font = new Font(ZalrafenStateManager.Instance.ApplicationConfiguration.FontName, 12.0f);
             this.edit.Font = this.viewDiagnostics.Font = this.clearData.Font = this.unregister.Font = this.exit.Font = this.done.Font = new Font(ZalrafenStateManager.Instance.ApplicationConfiguration.FontName, 10.0f);
+            if (previousLabelFont != this.Font)
+            {
+                // the fonts of an earlier call, not the form's own that the controls had before the first
+                previousLabelFont.Dispose();
+                previousButtonFont.Dispose();
+            }
         }
 
         /// <summary>

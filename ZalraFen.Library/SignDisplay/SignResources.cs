@@ -173,8 +173,15 @@ namespace ZalraFen.Library.SignDisplay
                         if (File.Exists(imageFilePath)
                         && !this.preLoadedImages.ContainsKey(imageNode.ImageChecksum))
                         {
-                            Bitmap drawingBitmap = Image.FromFile(imageFilePath) as Bitmap;
-                            preLoadedImages.Add(imageNode.ImageChecksum, drawingBitmap);
+                            try
+                            {
+                                Bitmap drawingBitmap = Image.FromFile(imageFilePath) as Bitmap;
+                                preLoadedImages.Add(imageNode.ImageChecksum, drawingBitmap);
+                            }
+                            catch (Exception)
+                            {
+                                // not preloaded: LoadResources loads it again and logs why it fails
+                            }
                         }
                     }
                 }
@@ -216,8 +223,15 @@ namespace ZalraFen.Library.SignDisplay
                                 {
                                     drawingBitmap = Image.FromFile(imageFilePath) as Bitmap;
                                 }
-                                SlimDX.Direct2D.Bitmap direct2DBitmap = LoadBitmap(renderTarget, drawingBitmap);
-                                drawingBitmap.Dispose();
+                                SlimDX.Direct2D.Bitmap direct2DBitmap = null;
+                                try
+                                {
+                                    direct2DBitmap = LoadBitmap(renderTarget, drawingBitmap);
+                                }
+                                finally
+                                {
+                                    drawingBitmap.Dispose();
+                                }
 
                                 var imageBrush = new BitmapBrush(renderTarget, direct2DBitmap);
                                 direct2DBitmap.Dispose();
@@ -339,6 +353,7 @@ namespace ZalraFen.Library.SignDisplay
             if (disposing)
             {
                 ClearSignResources();
+                lock (syncLock) { ClearPreLoadedImages(); }
 
                 if (webResources != null) { webResources.Dispose(); }
                 if (this.TextBrush != null) { TextBrush.Dispose(); }
@@ -441,7 +456,7 @@ namespace ZalraFen.Library.SignDisplay
 
             if (hasUnderline)
             {
-                returnLayout.SetUnderline(true, new TextRange(0, layer.Text.Length));
+                returnLayout.SetUnderline(true, new TextRange(0, text.Length));
             }
 
             returnLayout.TextAlignment = textAlignment;

@@ -31,8 +31,7 @@ namespace ZalraFen.Library.UtilityHelpers
             bool success = false;
             try
             {
-                EmptyFolder(new DirectoryInfo(folder));
-                success = true;
+                success = EmptyFolder(new DirectoryInfo(folder));
             }
             catch (ArgumentException e)
             {
@@ -63,8 +62,7 @@ namespace ZalraFen.Library.UtilityHelpers
                 try
                 {
                     FileInfo fileInfo = new FileInfo(file);
-                    Delete(fileInfo);
-                    fileWasDeleted = true;
+                    fileWasDeleted = Delete(fileInfo);
                 }
                 catch (ArgumentException e)
                 {
@@ -137,19 +135,21 @@ namespace ZalraFen.Library.UtilityHelpers
             return true;
         }
 
-        private static void EmptyFolder(DirectoryInfo folder)
+        private static bool EmptyFolder(DirectoryInfo folder)
         {
+            bool allDeleted = true;
             foreach (FileInfo file in folder.GetFiles())
             {
-                Delete(file);
+                allDeleted &= Delete(file);
             }
 
             foreach (DirectoryInfo subFolder in folder.GetDirectories())
             {
-                EmptyFolder(subFolder);
+                allDeleted &= EmptyFolder(subFolder);
             }
 
             DeleteEmptyFolders(folder.FullName);
+            return allDeleted;
         }
 
         private static int PurgeFiles(DirectoryInfo folder, IList<string> filesToKeep)
@@ -161,9 +161,8 @@ namespace ZalraFen.Library.UtilityHelpers
                 string diskFileName = file.FullName;
                 bool keepFile = filesToKeep.Contains(diskFileName);
 
-                if (!keepFile && file.Exists)
+                if (!keepFile && file.Exists && Delete(file))
                 {
-                    Delete(file);
                     purgedCount++;
                 }
             }
@@ -171,12 +170,15 @@ namespace ZalraFen.Library.UtilityHelpers
             return purgedCount;
         }
 
-        private static void Delete(FileInfo file)
+        private static bool Delete(FileInfo file)
         {
             if (!IsFileLocked(file))
             {
                 file.Delete();
+                return true;
             }
+
+            return false;
         }
 
         private static void DeleteEmptyFolders(string path)
