@@ -109,7 +109,7 @@ namespace ZalraFen.Library.SignDisplay
             if (!this.IsEmpty)
             {
                 item = this.sequenceStates.LastOrDefault();
-                this.sequenceStates.Remove(item);
+                this.sequenceStates.RemoveAt(this.sequenceStates.Count - 1);
             }
 
             return item;

@@ -345,37 +345,43 @@ namespace ZalraFen.Library.SignDisplay
             if (section == null)
                 throw new ArgumentNullException("section");
 
-            string msg = String.Format(CultureInfo.InvariantCulture, Resources.Resources.JumpToSectionFormat, section.Name);
-            ZalrafenStateManager.Instance.LogInformation(msg);
-            long currentIndex = currentValues.Section.IndexInSequence;
-            long desiredIndex = section.IndexInSequence;
+            lock (syncLock)
+            {
+                string msg = String.Format(CultureInfo.InvariantCulture, Resources.Resources.JumpToSectionFormat, section.Name);
+                ZalrafenStateManager.Instance.LogInformation(msg);
+                long currentIndex = currentValues.Section.IndexInSequence;
+                long desiredIndex = section.IndexInSequence;
 
-            long jumpInterval = 0L;
-            if (currentIndex < desiredIndex)
-            {
-                jumpInterval = section.StartTimeInSequence - currentValues.Section.StartTimeInSequence - currentValues.SectionTime;
-            }
-            else if (currentIndex > desiredIndex)
-            {
-                jumpInterval = (currentValues.Section.StartTimeInSequence - section.StartTimeInSequence) + currentValues.SectionTime;
-                jumpInterval *= -1L;
-            }
-            else
-            {
-                jumpInterval = -currentValues.SectionTime;
-            }
+                long jumpInterval = 0L;
+                if (currentIndex < desiredIndex)
+                {
+                    jumpInterval = section.StartTimeInSequence - currentValues.Section.StartTimeInSequence - currentValues.SectionTime;
+                }
+                else if (currentIndex > desiredIndex)
+                {
+                    jumpInterval = (currentValues.Section.StartTimeInSequence - section.StartTimeInSequence) + currentValues.SectionTime;
+                    jumpInterval *= -1L;
+                }
+                else
+                {
+                    jumpInterval = -currentValues.SectionTime;
+                }
 
-            JumpBy(jumpInterval);
+                JumpBy(jumpInterval);
+            }
         }
 
         public void JumpToSectionNamed(string sectionName)
         {
-            var section = sequenceState.Sequence.GetSectionNamed(sectionName);
+            lock (syncLock)
+            {
+                var section = sequenceState.Sequence.GetSectionNamed(sectionName);
 
-            if (section == null)
-                throw new InvalidOperationException(String.Format(CultureInfo.InvariantCulture, "Section not found '{0}'", sectionName));
+                if (section == null)
+                    throw new InvalidOperationException(String.Format(CultureInfo.InvariantCulture, "Section not found '{0}'", sectionName));
 
-            this.JumpToSection(section);
+                this.JumpToSection(section);
+            }
         }
 
         public void JumpToSectionStart()
@@ -542,7 +548,7 @@ namespace ZalraFen.Library.SignDisplay
                     this.SignCompleted(lastValues.Section.Sign, lastValues.SignIteration);
                 }
 
-                this.SignStarted(currentValues.Section.Sign, lastValues.SignIteration);
+                this.SignStarted(currentValues.Section.Sign, currentValues.SignIteration);
             }
 
             long signTime = Math.Max(timeToUse % loopDuration, 0L);

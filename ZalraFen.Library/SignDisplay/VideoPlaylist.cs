@@ -70,7 +70,7 @@ namespace ZalraFen.Library.SignDisplay
         {
             get
             {
-                return playlist.PlaylistName;
+                return playlist == null ? string.Empty : playlist.PlaylistName;
             }
         }
 

@@ -30,6 +30,7 @@ namespace ZalraFen.Library.SignDisplay.Scheduling
             {
                 this.subPlayer.PlayMessageSign(Resources.NoScheduledSign);
                 this.playingNoSchedule = true;
+                this.nowPlaying = null;
             }
         }
 
